@@ -1,0 +1,9 @@
+namespace QualeTor
+{
+    /// <summary>
+    /// Holds no members or behaviour.
+    /// </summary>
+    public class EmitterEffect
+    {
+    }
+}

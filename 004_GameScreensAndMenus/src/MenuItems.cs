@@ -1,0 +1,7 @@
+using System;
+
+
+namespace GameScreensAndMenus
+{
+    public delegate void MenuItemEventHandler(Object sender, MenuItemEventArgs e);
+}

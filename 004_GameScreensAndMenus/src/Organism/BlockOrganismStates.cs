@@ -1,0 +1,8 @@
+namespace GameScreensAndMenus.Organism
+{
+    enum BlockOrganismStates
+    {
+        Normal = 0,
+        UnderThreat = 1
+    }
+}
