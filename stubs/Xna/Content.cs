@@ -1,0 +1,61 @@
+// Stand-in for Microsoft XNA Framework 3.1: ContentManager, ContentReader, ContentTypeReader<T> and
+// ContentLoadException. Load<T> reads RootDirectory/name.xnb beside the program, as the stand-in's
+// content build (stubs/Pipeline) writes it: the runtime reader's assembly-qualified name, then the
+// bytes the writer wrote. The reader named there is created and run over a ContentReader.
+using System;
+using System.IO;
+
+namespace Microsoft.Xna.Framework.Content
+{
+    public class ContentLoadException : Exception
+    {
+        public ContentLoadException(string message, Exception inner) : base(message, inner) { }
+    }
+
+    public class ContentReader : BinaryReader
+    {
+        internal ContentReader(Stream input) : base(input) { }
+    }
+
+    public abstract class ContentTypeReader
+    {
+        internal abstract object ReadObject(ContentReader input);
+    }
+
+    public abstract class ContentTypeReader<T> : ContentTypeReader
+    {
+        protected abstract T Read(ContentReader input, T existingInstance);
+        internal override object ReadObject(ContentReader input) { return Read(input, default(T)); }
+    }
+
+    public class ContentManager : IDisposable
+    {
+        IServiceProvider serviceProvider;
+
+        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
+        public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
+        {
+            this.serviceProvider = serviceProvider;
+            RootDirectory = rootDirectory;
+        }
+
+        public string RootDirectory { get; set; }
+        public IServiceProvider ServiceProvider { get { return serviceProvider; } }
+
+        public virtual T Load<T>(string assetName)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, RootDirectory, assetName.Replace('\\', Path.DirectorySeparatorChar) + ".xnb");
+            if (!File.Exists(path))
+                throw new ContentLoadException("Error loading \"" + assetName + "\". File not found.", null);
+            using (ContentReader input = new ContentReader(File.OpenRead(path)))
+            {
+                Type readerType = Type.GetType(input.ReadString(), true);
+                ContentTypeReader reader = (ContentTypeReader)Activator.CreateInstance(readerType);
+                return (T)reader.ReadObject(input);
+            }
+        }
+
+        public virtual void Unload() { }
+        public void Dispose() { Unload(); }
+    }
+}
