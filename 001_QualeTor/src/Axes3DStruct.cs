@@ -196,12 +196,16 @@ namespace QualeTor
         // Other implementation would be to pass a classic 3x3 rotation matrix.
         private void Rotate3x3Matrix(Matrix mat1, Matrix mat2, out Matrix result)
         {
+            // The position is kept; only the axes turn.
+            Vector3 pos = rotation.Translation;
+
             // Remove translations and set result to 0.
             mat1.Translation = Vector3.Zero;
             mat2.Translation = Vector3.Zero;
 
             // Do the Matrix multiplication.
             result = mat1 * mat2;
+            result.Translation = pos;
         }
 
 

@@ -1,8 +1,12 @@
 using System;
+using System.IO;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Storage;
 
 
 namespace QualeTor
@@ -12,12 +16,6 @@ namespace QualeTor
         Triggers_ZeroToOne,
         Triggers_OneToZero,
     }
-
-    public enum LoopType
-    {
-        None, Loop, PingPong
-    }
-
 
     /// <summary>
     /// Static entry point; LoadContent must run before Draw, which uses the font, batch and texture
@@ -262,22 +260,47 @@ namespace QualeTor
             activeAndVisible = false;
         }
 
+        private const string variablesFileName = "DebugConsoleVariables.xml";
+
         /// <summary>
-        /// These three are empty stubs.
+        /// The storage-device selector's callback for Save: writes the variables to the save
+        /// folder named in LoadContent.
         /// </summary>
         public static void SaveFiles2(IAsyncResult res)
         {
-            return;
+            StorageDevice device = Guide.EndShowStorageDeviceSelector(res);
+            if (device == null || !device.IsConnected)
+                return;
+            using (StorageContainer container = device.OpenContainer(saveFolderName))
+            using (FileStream stream = File.Create(Path.Combine(container.Path, variablesFileName)))
+            {
+                new XmlSerializer(typeof(DebugConsoleVariable[])).Serialize(stream, VariablesContainer.GetVariables());
+            }
         }
 
         public static void Save()
         {
-            return;
+            Guide.BeginShowStorageDeviceSelector(SaveFiles2, null);
         }
 
+        /// <summary>
+        /// Reads the saved variables back, so that their first use returns the saved values.
+        /// </summary>
         public static void Load()
         {
-            return;
+            StorageDevice device = Guide.EndShowStorageDeviceSelector(Guide.BeginShowStorageDeviceSelector(null, null));
+            if (device == null || !device.IsConnected)
+                return;
+            using (StorageContainer container = device.OpenContainer(saveFolderName))
+            {
+                string path = Path.Combine(container.Path, variablesFileName);
+                if (!File.Exists(path))
+                    return;
+                using (FileStream stream = File.OpenRead(path))
+                {
+                    VariablesContainer.SetVariables((DebugConsoleVariable[])new XmlSerializer(typeof(DebugConsoleVariable[])).Deserialize(stream));
+                }
+            }
         }
 
         public static void StartTiming(string thingBeingTimed)

@@ -129,6 +129,25 @@ namespace QualeTor
         internal override void Draw(SpriteBatch spriteBatch, SpriteFont spriteFont)
         {
         }
+
+        /// <summary>
+        /// Draws the heading, then up to maxDisplayable items from the one at the top of the view,
+        /// one a line, with the selected one highlighted.
+        /// </summary>
+        protected void DrawList(SpriteBatch spriteBatch, SpriteFont spriteFont, string heading, Converter<int, string> itemText)
+        {
+            Vector2 stringPosition = new Vector2(ConsoleBackgroundRect.X + 10, ConsoleBackgroundRect.Y + 3);
+            spriteBatch.DrawString(spriteFont, heading, stringPosition, headingTextColour);
+            stringPosition.Y += 20;
+
+            for (int listIndex = 0, positionInList = itemIndexing - cursorPosInDisplay;
+                (listIndex < maxDisplayable) && (positionInList < ItemList.Count); listIndex++, positionInList++)
+            {
+                spriteBatch.DrawString(spriteFont, itemText(positionInList), stringPosition,
+                    positionInList == itemIndexing ? selectedTextColour : textColour);
+                stringPosition.Y += 17;
+            }
+        }
         #endregion
 
         #region INPUT

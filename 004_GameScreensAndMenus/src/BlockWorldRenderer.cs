@@ -88,7 +88,7 @@ namespace GameScreensAndMenus
 
             // Steps by about 1/60 per Update, so at one Draw per frame a sweep from 0 to 3 takes
             // about three seconds before it turns back.
-            testBigBang = new CycleFloat(0f, 3.0f, 0.0166666675f, LoopType.CycleBackAndForth);
+            testBigBang = new CycleFloat(0f, 3.0f, 0.0166666675f, LoopType.ReverseAtEnd);
         }
 
         private void BuildCubeModel(int dimensions)

@@ -95,7 +95,7 @@ namespace GameScreensAndMenus
             this.stringSliderItems = null;
             this.numericSliderMin = 0; this.numericSliderMax = 0; this.sliderValueOrIndex = 0;
 
-            widgetWobble = new CycleFloat(1.0f, 1.2f, 0.01f, LoopType.Bounce);
+            widgetWobble = new CycleFloat(1.0f, 1.2f, 0.01f, LoopType.ReverseAtEnd);
             this.SelectionTextOffsetPosition = SelectioTextOffset;
 
             useDPadForControlOnly = false;

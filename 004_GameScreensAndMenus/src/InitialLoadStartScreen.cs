@@ -59,7 +59,7 @@ namespace GameScreensAndMenus
 
             // The light rotates through a full circle at 0.05 rad per update, about 2 s per turn
             // at 60 updates per second.
-            reflectionSpeed = new CycleFloat(0, MathHelper.TwoPi, 0.05f, LoopType.ProperCycle);
+            reflectionSpeed = new CycleFloat(0, MathHelper.TwoPi, 0.05f, LoopType.Loop);
 
         }
 

@@ -73,7 +73,7 @@ namespace GameScreensAndMenus
         GraphicsDevice graphicsDevice;
         public Texture3D noise3DTexture;
         private BlendFloat bgVar1 = new BlendFloat(2.0f);
-        private CycleFloat bgSphereDistort = new CycleFloat(0.1f, 0.9f, 1.0f / 60.0f, LoopType.PingPong);
+        private CycleFloat bgSphereDistort = new CycleFloat(0.1f, 0.9f, 1.0f / 60.0f, LoopType.ReverseAtEnd);
 
 
         // Screen fade

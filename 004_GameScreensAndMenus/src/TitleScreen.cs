@@ -46,11 +46,11 @@ namespace GameScreensAndMenus
             this.numberOfSecondsTheScreenHasBeenActive = 0;
             // Range -0.5 to 1.5 is clamped to 0..1 when drawn, so the prompt holds fully off and
             // fully on for part of each reflect cycle instead of pulsing evenly.
-            this.glowingPressStart = new QualeTor.CycleFloat(-0.5f, 1.5f, 0.04f, QualeTor.LoopType.reflect);
+            this.glowingPressStart = new QualeTor.CycleFloat(-0.5f, 1.5f, 0.04f, QualeTor.LoopType.ReverseAtEnd);
 
             // Alpha multiplier for the logo, swinging 1.0 to 1.2 in steps of 0.0035 per update.
-            this.glowingOrganonLogo = new QualeTor.CycleFloat(1.0f, 1.2f, 0.0035f, QualeTor.LoopType.reflect);
-            this.glowingOrganonLogo2 = new QualeTor.CycleFloat(0.0f, 1.0f, 0.01f, QualeTor.LoopType.reflect);
+            this.glowingOrganonLogo = new QualeTor.CycleFloat(1.0f, 1.2f, 0.0035f, QualeTor.LoopType.ReverseAtEnd);
+            this.glowingOrganonLogo2 = new QualeTor.CycleFloat(0.0f, 1.0f, 0.01f, QualeTor.LoopType.ReverseAtEnd);
 
 
             InitialiseFadeInCurves();

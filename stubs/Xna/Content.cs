@@ -2,8 +2,12 @@
 // ContentLoadException. Load<T> reads RootDirectory/name.xnb beside the program, as the stand-in's
 // content build (stubs/Pipeline) writes it: the runtime reader's assembly-qualified name, then the
 // bytes the writer wrote. The reader named there is created and run over a ContentReader.
+// Art is not in the repo: textures, fonts, effects and models load as blank placeholders (Graphics.cs).
+// ResourceContentManager loads the assets that a resource class holds, as the same placeholders.
 using System;
 using System.IO;
+using System.Resources;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Microsoft.Xna.Framework.Content
 {
@@ -42,8 +46,20 @@ namespace Microsoft.Xna.Framework.Content
         public string RootDirectory { get; set; }
         public IServiceProvider ServiceProvider { get { return serviceProvider; } }
 
+        internal static object Placeholder(Type type)
+        {
+            if (type == typeof(Texture2D)) return new Texture2D(64, 64);
+            if (type == typeof(Texture3D)) return new Texture3D();
+            if (type == typeof(SpriteFont)) return new SpriteFont();
+            if (type == typeof(Effect)) return new Effect();
+            if (type == typeof(Model)) return new Model();
+            return null;
+        }
+
         public virtual T Load<T>(string assetName)
         {
+            object placeholder = Placeholder(typeof(T));
+            if (placeholder != null) return (T)placeholder;
             string path = Path.Combine(AppContext.BaseDirectory, RootDirectory, assetName.Replace('\\', Path.DirectorySeparatorChar) + ".xnb");
             if (!File.Exists(path))
                 throw new ContentLoadException("Error loading \"" + assetName + "\". File not found.", null);
@@ -57,5 +73,26 @@ namespace Microsoft.Xna.Framework.Content
 
         public virtual void Unload() { }
         public void Dispose() { Unload(); }
+    }
+}
+
+namespace Microsoft.Xna.Framework.Content
+{
+    public class ResourceContentManager : ContentManager
+    {
+        ResourceManager resource;
+
+        public ResourceContentManager(IServiceProvider serviceProvider, ResourceManager resource) : base(serviceProvider)
+        {
+            this.resource = resource;
+        }
+
+        public override T Load<T>(string assetName)
+        {
+            object placeholder = Placeholder(typeof(T));
+            if (resource.GetObject(assetName) == null || placeholder == null)
+                throw new ContentLoadException("Error loading \"" + assetName + "\". Not found in " + resource.BaseName + ".", null);
+            return (T)placeholder;
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace CubeRendererForTitles
             logoTexture = null;
             wholeScreen = new Rectangle();
             
-            glow = new CycleFloat(0, 1, 0.01f, LoopType.willBackAndForthBetweenMinAndMax);
+            glow = new CycleFloat(0, 1, 0.01f, LoopType.ReverseAtEnd);
         }
 
         internal void LoadContent( ContentManager content, SpriteBatch spritebatch, GraphicsDevice graphicsdevice )

@@ -74,7 +74,7 @@ namespace GameScreensAndMenus.HUD
             judderStrength = 0.0f;
             judderHorz = new CycleFloat();
             judderVert = new CycleFloat();
-            judderScale  = new CycleFloat(1.0f, 1.1f, 0.01f, LoopType.CYCLE);
+            judderScale  = new CycleFloat(1.0f, 1.1f, 0.01f, LoopType.ReverseAtEnd);
             judderEffectPeriod = new Counter();
             
             levelTimeInSeconds = 0.0f;
@@ -162,9 +162,9 @@ namespace GameScreensAndMenus.HUD
             // The shake lasts for `frames` updates. Horizontal and vertical offsets cycle between
             // 0 and strength, while the scale cycles from 1.0 to 1.1.
             judderEffectPeriod = new Counter(true, frames);
-            judderHorz = new CycleFloat(0, strength, speed, LoopType.CYCLE);
-            judderVert = new CycleFloat(0, strength, speed, LoopType.CYCLE);
-            judderScale = new CycleFloat(1.0f, 1.1f, 0.01f, LoopType.CYCLE);
+            judderHorz = new CycleFloat(0, strength, speed, LoopType.ReverseAtEnd);
+            judderVert = new CycleFloat(0, strength, speed, LoopType.ReverseAtEnd);
+            judderScale = new CycleFloat(1.0f, 1.1f, 0.01f, LoopType.ReverseAtEnd);
         }
 
         bool IsJuddering()

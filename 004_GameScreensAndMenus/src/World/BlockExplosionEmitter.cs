@@ -168,7 +168,7 @@ namespace GameScreensAndMenus.World
             if (particles.Count == 0)
                 return;
 
-            polygonRenderer.StartNewBatch(PrimitiveRendererType.Polygon);
+            polygonRenderer.StartNewBatch(PrimitiveRendererType.Quadrilateral);
             polygonRenderer.CurrentPrimitiveBatch.IsTextured = true;
             polygonRenderer.CurrentPrimitiveBatch.texture2D = steamTexture;
             polygonRenderer.CurrentPrimitiveBatch.SetStateAdditiveBlend();

@@ -31,7 +31,7 @@ namespace GameScreensAndMenus.World
                 return;
             }
 
-            polygonRenderer.StartNewBatch(PrimitiveRendererType.DEFAULT);
+            polygonRenderer.StartNewBatch(PrimitiveRendererType.Quadrilateral);
             polygonRenderer.CurrentPrimitiveBatch.SetStateAdditiveBlend();
             polygonRenderer.CurrentPrimitiveBatch.IsTextured = true;
             polygonRenderer.CurrentPrimitiveBatch.texture2D = EnergyBoltParticleProcessorEmitter.energyBoltTexture1;

@@ -139,7 +139,7 @@ namespace GameScreensAndMenus.World
 
         private void DrawBeam(PrimitiveRenderer polygonRenderer)
         {
-            polygonRenderer.StartNewBatch(PrimitiveRendererType.TwoD_TriangleStrip);
+            polygonRenderer.StartNewBatch(PrimitiveRendererType.Quadrilateral);
             polygonRenderer.CurrentPrimitiveBatch.IsTextured = true;
             polygonRenderer.CurrentPrimitiveBatch.texture2D = beamTexture1;
             polygonRenderer.CurrentPrimitiveBatch.SetStateAdditiveBlend();
@@ -219,7 +219,7 @@ namespace GameScreensAndMenus.World
 
         private void DrawBox(PrimitiveRenderer polygonRenderer)
         {
-            polygonRenderer.StartNewBatch(PrimitiveRendererType.TwoD_TriangleStrip);
+            polygonRenderer.StartNewBatch(PrimitiveRendererType.ThickLine);
             polygonRenderer.CurrentPrimitiveBatch.IsTextured = true;
             polygonRenderer.CurrentPrimitiveBatch.texture2D = beamTexture1;
             polygonRenderer.CurrentPrimitiveBatch.SetStateAdditiveBlend();

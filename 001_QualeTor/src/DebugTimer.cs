@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-namespace SyneLia
+namespace QualeTor
 {
     /// <summary>
     /// A single stopwatch that starts the first time this class is used and is shared by everyone
@@ -60,6 +60,17 @@ namespace SyneLia
             get
             {
                 return Stopwatch.Frequency / 1000000;
+            }
+        }
+
+        /// <summary>
+        /// Ticks Per Microsecond, without the truncation of the whole-number version.
+        /// </summary>
+        public static double TicksPerMicrosecondDoublePrecision
+        {
+            get
+            {
+                return Stopwatch.Frequency / 1000000.0;
             }
         }
     }
