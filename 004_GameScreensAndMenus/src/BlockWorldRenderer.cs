@@ -2,13 +2,10 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using GameStateManagement;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using QualeTor;
 
@@ -380,7 +377,7 @@ namespace GameScreensAndMenus
 
         public void HackRemoveDataTexture()
         {
-            RenderCubeEffect.Parameters["CubeDataTexture"].SetValue(null);
+            RenderCubeEffect.Parameters["CubeDataTexture"].SetValue((Texture)null);
         }
 
         public void Draw(GraphicsDevice graphicsDevice,

@@ -64,13 +64,13 @@ namespace GameScreensAndMenus
 
         public override void DrawScreen(GameTime gameTime)
         {
-            this.graphicsDevice.Clear(Color.Black);
+            Screen.graphicsDevice.Clear(Color.Black);
             ScreenManager.TitleCubes.Draw(
                            graphicsDevice);
 
   
-            float centreX = this.graphicsDevice.Viewport.Width * 0.5f;
-            float centreY = this.graphicsDevice.Viewport.Height * 0.5f;
+            float centreX = Screen.graphicsDevice.Viewport.Width * 0.5f;
+            float centreY = Screen.graphicsDevice.Viewport.Height * 0.5f;
             // Lines are centred on the viewport width, 55 pixels apart from y=205.
             string line1 = "Alan Example";
             string line2 = "Brian Example";

@@ -4,12 +4,12 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
 
 
 
 using QualeTor;
-using GameScreensAndMenus.World.GameWorld;
+using GameScreensAndMenus.World;
 
 namespace GameScreensAndMenus
 {
@@ -360,7 +360,7 @@ namespace GameScreensAndMenus
             // Fires only on frames where the cooldown has reached zero.
             if ((firing) && (framesToNextFiringOpportunity == 0))
             {
-                axes.GetZAxisReversed(ref aim);
+                axes.GetZAxisReversed(out aim);
 
                 if (useAutoAimThisFrame)
                 {

@@ -3,9 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using QualeTor.Collision;
-using QualeTor.Model;
-using QualeTor.State;
 using QualeTor;
 
 namespace GameScreensAndMenus

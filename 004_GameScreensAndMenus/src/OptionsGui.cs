@@ -31,7 +31,7 @@ namespace GameScreensAndMenus
             menu.AddMenuSliderWithGraphicalSegments("Volume", "Music Volume", 10, 10, 450);
             menu.AddMenuSliderWithGraphicalSegments("SoundEffects", "FX Volume", 10, 10, 450);
             menu.AddMenuSliderWithStringValues("Rumble", "Rumble", 500, new string[] { "On", "Off" });
-            menu.AddMenuTextItem("Controls", "Change Controls");
+            menu.AddMenuTextItem("Controls", "Change Controls", null);
 
             SetFocus(menu);
 

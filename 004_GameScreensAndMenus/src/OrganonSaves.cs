@@ -1,6 +1,5 @@
 using QualeTor;
 
-using OrganonORMReaderPC;
 using System.IO.IsolatedStorage;
 
 using Microsoft.Xna.Framework;

@@ -12,13 +12,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using QualeTor;
 
-using Game1;
-using GameWorld;
 using GameScreensAndMenus.World;
 using GameScreensAndMenus.HUD;
 
@@ -156,7 +153,7 @@ namespace GameScreensAndMenus
             graphicsDevice = graphics_Device;
             spriteBatch = gamesSpriteBatch;
 
-            polygonRenderer.LoadContent(GameGlobal.Services);
+            polygonRenderer.LoadContent(Game1.GameGlobal.Services);
 
             kootenay = contentManager.Load<SpriteFont>("AIGame\\HyperionSunsetSwitchover");
             debugSphere = contentManager.Load<Model>("AIGame\\UnitSphere");
@@ -311,28 +308,28 @@ namespace GameScreensAndMenus
 
             // The world data is copied into the block renderer every frame before it is drawn, so
             // the renderer reflects the current state.
-            GameGlobal.World.blockWorld.Hack_CopyDataToRenderer(blockWorldRenderer);
+            Game1.GameGlobal.World.blockWorld.Hack_CopyDataToRenderer(blockWorldRenderer);
 
 
-            Matrix sunMatrix = GameGlobal.World.Sun.GetViewProjectionMatrix();
+            Matrix sunMatrix = Game1.GameGlobal.World.Sun.GetViewProjectionMatrix();
 
 
             // The world is drawn only while running, during the intro, or while the outro plays.
             // In any other state only the background, effects and 2D layers appear.
-            if (GameGlobal.GameState.gameLevelState == GameLevelFlowState.Running)
+            if (Game1.GameGlobal.GameState.gameLevelState == GameLevelFlowState.PlayingLevel)
             {
                 this.blockWorldRenderer.Draw(graphicsDevice, 
                     viewProjectionMatrix, cameraPosition, 
                     cameraDirection, cameraUp, cameraRight);
             }
-            else if (GameGlobal.GameState.gameLevelState == GameLevelFlowState.Intro)
+            else if (Game1.GameGlobal.GameState.gameLevelState == GameLevelFlowState.Intro)
             {
                 // The extra arguments select the intro variant and pass elapsed seconds, assuming
                 // 60 frames per second. For example, 90 frames gives 1.5.
                 this.blockWorldRenderer.Draw(graphicsDevice, viewProjectionMatrix, cameraPosition, cameraDirection,
-                    cameraUp, cameraRight, true, GameGlobal.GameState.FramesPlayedThisGo / 60.0f);
+                    cameraUp, cameraRight, true, Game1.GameGlobal.GameState.FramesPlayedThisGo / 60.0f);
             }
-            else if (GameGlobal.GameState.IsPlayingOutro)
+            else if (Game1.GameGlobal.GameState.IsPlayingOutro)
             {
                 this.blockWorldRenderer.Draw(graphicsDevice, viewProjectionMatrix, cameraPosition, cameraDirection,
                     cameraUp, cameraRight);
@@ -416,7 +413,7 @@ namespace GameScreensAndMenus
             this.backgroundEffect.Parameters["World"].SetValue(Matrix.CreateTranslation(0.5f, 0.5f, 0.5f));
             this.backgroundEffect.Parameters["View"].SetValue(viewMatrix);
             this.backgroundEffect.Parameters["Projection"].SetValue(projectionMatrix);
-            this.backgroundEffect.Parameters["LightViewProjection"].SetValue(GameGlobal.World.Sun.GetViewProjectionMatrix());
+            this.backgroundEffect.Parameters["LightViewProjection"].SetValue(Game1.GameGlobal.World.Sun.GetViewProjectionMatrix());
 
             // Wrap addressing lets the grid's texture coordinates repeat across the cube faces.
             graphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
@@ -529,7 +526,7 @@ namespace GameScreensAndMenus
             // Get the game level string here!
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
-            levelsString = GetLevelNumberString(GameGlobal.GameState.LevelWeWillPlay);
+            levelsString = GetLevelNumberString(Game1.GameGlobal.GameState.LevelWeWillPlay);
 
             //  Calculate the centre based on the measured string width...
             Vector2 centreLevel = new Vector2((kootenay.MeasureString(levelString).X * 0.5f), 0);
@@ -629,10 +626,10 @@ namespace GameScreensAndMenus
 
             // The key is the level before LevelWeWillPlay, but never below 1. For example, levels
             // 0, 1 and 2 all use key 1.
-            int hiScKey = GameGlobal.GameState.LevelWeWillPlay - 1;
+            int hiScKey = Game1.GameGlobal.GameState.LevelWeWillPlay - 1;
             if (hiScKey < 1) hiScKey = 1;
 
-            int hiScore = GameGlobal.GameState.scoreBoard.GetOverallTopScore(hiScKey);
+            int hiScore = Game1.GameGlobal.GameState.scoreBoard.GetOverallTopScore(hiScKey);
 
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 

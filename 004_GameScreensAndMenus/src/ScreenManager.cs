@@ -345,7 +345,7 @@ namespace GameScreensAndMenus
 
             // A state of None or GoingIn on the lower screen gives a weight of 0, so it drops out
             // of the blend.
-            if (LastOrLowerGameScreen.TransitionState == ScreenTransitionState.None)
+            if (LastOrLowerGameScreen.TransitionState == ScreenTransitionState.ScreenNotActive)
             {
                 bot = 0f;
             }
@@ -363,7 +363,7 @@ namespace GameScreensAndMenus
             }
 
             // A state of None or GoingOut on the current screen gives a weight of 0.
-            if (CurrentGameScreen.TransitionState == ScreenTransitionState.None)
+            if (CurrentGameScreen.TransitionState == ScreenTransitionState.ScreenNotActive)
             {
                 top = 0f;
             }

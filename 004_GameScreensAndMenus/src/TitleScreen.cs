@@ -130,7 +130,7 @@ namespace GameScreensAndMenus
             this.glowingOrganonLogo.ResetToLowerBound();
 
             // Only the logo glow is reset here; glowingOrganonLogo2 keeps its phase across visits.
-            this.ScreenManager.TitleCubes.Director_ChangeCameraAngle(0, 0.005f);
+            ScreenManager.TitleCubes.Director_ChangeCameraAngle(0, 0.005f);
             AudioManager.PlayMusic_MenuTheme();
 
             
@@ -215,7 +215,7 @@ namespace GameScreensAndMenus
         {
             Screen.graphicsDevice.Clear(Color.Black);
 
-            this.ScreenManager.TitleCubes.Draw(Screen.graphicsDevice);
+            ScreenManager.TitleCubes.Draw(Screen.graphicsDevice);
 
             {
                 float xx, yy;
@@ -350,7 +350,7 @@ namespace GameScreensAndMenus
 
                 // Latched before the change request so later updates do not repeat it.
                 this.haveExecutedRequestForMenuScreen = true;
-                this.ScreenManager.RequestScreenChange(ScreenNames.MenuScreen);
+                ScreenManager.RequestScreenChange(ScreenNames.MenuScreen);
             }
 
         }

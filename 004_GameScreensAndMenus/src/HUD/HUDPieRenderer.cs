@@ -9,7 +9,6 @@ namespace GameScreensAndMenus.HUD
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using QualeTor;
-    using QualeTor.Buttons;
 
     /// <summary>
     /// Draws the HUD dial, the energy and organism pie slices, the radar blips and the time and

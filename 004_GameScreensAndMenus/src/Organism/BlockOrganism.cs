@@ -345,7 +345,7 @@ namespace GameScreensAndMenus.Organism
                     GiveBirthReturnValue v = BlockWorld.OM_CreateOffspring2(ref this, direction, distance);
                     // NoMoreAllowedThisSecond still counts as a child, so the next attempt takes
                     // the second branch.
-                    if (v == GiveBirthReturnValue.Success || v == GiveBirthReturnValue.NoMoreAllowedThisSecond)
+                    if (v == GiveBirthReturnValue.GaveBirth || v == GiveBirthReturnValue.NoMoreAllowedThisSecond)
                     {
                         numberOfChildren++;
                     }
@@ -356,7 +356,7 @@ namespace GameScreensAndMenus.Organism
                     // From the second birth on the parent dies (life -1) only once a child is
                     // really made; on failure it keeps its life and tries again next step.
                     GiveBirthReturnValue v = BlockWorld.OM_CreateOffspring2(ref this, direction, distance, true); 
-                    if (v == GiveBirthReturnValue.Success)
+                    if (v == GiveBirthReturnValue.GaveBirth)
                     {                        
                         numberOfChildren++;
                         life = -1;

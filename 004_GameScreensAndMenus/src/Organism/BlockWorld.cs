@@ -7,11 +7,9 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 
-using OrganonORMReaderPC;
 
 using QualeTor;
 using GameScreensAndMenus.World;
-using GameScreensAndMenus.GameplayObjects;
 
 using LevelManagerAndORMReader;
 

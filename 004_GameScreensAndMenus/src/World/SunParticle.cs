@@ -1,6 +1,5 @@
 using System.Runtime;
 using QualeTor;
-using GameWorld;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -59,7 +58,7 @@ namespace GameScreensAndMenus.World
 
             direction = GenerateRandom.DirectionVector();
 
-            colour = GameplaySettings.SunRays.ToVector4();
+            colour = GameWorld.GameplaySettings.SunRays.ToVector4();
             
             colour.W = 0.2f;
 
