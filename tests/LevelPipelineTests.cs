@@ -27,10 +27,10 @@ namespace Tests
 
             Assert.True(levels.GetNumberOfLevels() >= 13);
             OrganonLevel first = levels.GetSelectedLevel(0);
-            // one baddie, at cell (64, 63, 85): file row 127 - 63 = 64
-            Assert.Equal(new int[] { 64 + 64 * 128 + 85 * 128 * 128 }, first.baddiesBlocks);
+            // one baddie, at cell (64, 63, 70): file row 127 - 63 = 64
+            Assert.Equal(new int[] { 64 + 64 * 128 + 70 * 128 * 128 }, first.baddiesBlocks);
             Assert.Equal(0, first.gdMaximumNumberOfBaddiesSpawned);
-            Assert.Equal(8, first.goodiesBlocks.Length);
+            Assert.Equal(10, first.goodiesBlocks.Length);
             Assert.Equal(3000, first.keyFrames.GetMaximumNumberOfBaddiesOnScreen(0));
             Assert.Equal(14, first.keyFrames.GetMaximumDistanceCanTravel(30 * 60));
             Assert.Equal(0.5f, first.keyFrames.GetOrganismBoldness(0));

@@ -35,8 +35,8 @@ namespace GameScreensAndMenus
             if (i < 0) i = 0;
             if (i >= LevelScoreArrayLength) i = LevelScoreArrayLength - 1;
 
-            // The stored score is always replaced, even when it is lower than the existing one.
-            levelScore[i] = score;
+            // Only a higher score replaces the stored one, which is the player's best.
+            if (score > levelScore[i]) levelScore[i] = score;
         }
 
         public int GetNumberOfLevelScores()

@@ -448,10 +448,9 @@ namespace GameScreensAndMenus.Organism
                     ImproveAimAndAddRadarMarkers(orgIndex);                
                 }
 
-                // An organism is removed only once life drops below zero, so a life of exactly 0
-                // survives this frame, and the removal comes after the radar and aim pass have
-                // already seen it.
-                if (organisms[orgIndex].life < 0)
+                // An organism is removed once it is dead (life at or below zero); the removal
+                // comes after the radar and aim pass have already seen it.
+                if (organisms[orgIndex].IsDead)
                 {
                     DeleteOrganism(orgIndex);
                 }

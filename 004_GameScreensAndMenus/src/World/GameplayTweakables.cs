@@ -132,6 +132,7 @@ namespace GameScreensAndMenus.World
                 return;
             }
             Seed = currentLevel.randSeed;
+            StartingNumberOfBaddieBlocks = currentLevel.baddiesBlocks.Length;
             SunRays = currentLevel.keyFrames.GetSunraysColour(time_in_frames);
             SunOrb = currentLevel.keyFrames.GetSunOrbColour(time_in_frames);
             MaximumNumberOfGoodieBlocksToBeSpawned = currentLevel.gdMaximumNumberOfGoodiesSpawned;
