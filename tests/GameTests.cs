@@ -157,24 +157,28 @@ namespace Tests
         }
 
         [Fact]
-        public void ControllerSetupSavesTheChosenSchemeAndTheNextRunGetsItBack()
+        public void ControllerSetupSavesTheChosenSchemeTheFighterFliesWithItAndTheNextRunGetsItBack()
         {
             string saves = ProgramRunner.NewSaveFolder();
             string toSetup = ToMenu + "DPadDown\n10\nDPadDown\n10\nA\n60\nDPadDown\n10\nDPadDown\n10\nDPadDown\n10\nA\n60\n";
-            Dictionary<string, string> shown = Play(toSetup + "@first\nDPadRight\n30\nDPadRight\n30\n@chosen\nB\n60\n@options\n", saves);
+            Dictionary<string, string> shown = Play(toSetup + "@first\nDPadRight\n30\n@chosen\nB\n60\n@options\n" +
+                "B\n60\nDPadUp\n10\nDPadUp\n10\nA\n190\nRightStickUp 60\nRightTrigger 60\n@flown\n", saves);
 
             Assert.EndsWith("Scheme\nSimple A\n", shown["first"]);
-            Assert.EndsWith("Scheme\nAdvanced A\n", shown["chosen"]);
+            Assert.EndsWith("Scheme\nSimple B\n", shown["chosen"]);
             Assert.StartsWith("Music Volume\n", shown["options"]);
+            // In Simple B the right stick pitches the fighter (in Simple A it is the throttle that
+            // takes it into level 1's baddie), so the fire misses and the baddie is left.
+            Assert.EndsWith("\n001\n", shown["flown"]);
             using (BinaryReader reader = new BinaryReader(File.OpenRead(SaveFile(saves))))
             {
                 // one board, with no scores, and then its scheme
-                Assert.Equal(new int[] { 1, 0, (int)ControlScheme.AdvancedA }, new int[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() });
+                Assert.Equal(new int[] { 1, 0, (int)ControlScheme.SimpleB }, new int[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() });
             }
 
-            shown = Play("300\nA\n60\nA\n60\nStart\n60\nDPadDown\n10\nDPadDown\n10\nDPadDown\n10\nA\n60\n@again\n", saves);
+            shown = Play(toSetup + "@again\n", saves);
 
-            Assert.EndsWith("Scheme\nAdvanced A\n", shown["again"]);
+            Assert.EndsWith("Scheme\nSimple B\n", shown["again"]);
         }
 
         [Fact]
