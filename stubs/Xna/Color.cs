@@ -16,9 +16,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
         static byte Pack(float value) { return (byte)Math.Round(MathHelper.Clamp(value, 0, 1) * 255f); }
 
-        public byte R { get { return r; } }
-        public byte G { get { return g; } }
-        public byte B { get { return b; } }
         public byte A { get { return a; } }
         public Vector4 ToVector4() { return new Vector4(r / 255f, g / 255f, b / 255f, a / 255f); }
 

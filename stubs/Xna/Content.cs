@@ -32,19 +32,15 @@ namespace Microsoft.Xna.Framework.Content
         internal override object ReadObject(ContentReader input) { return Read(input, default(T)); }
     }
 
-    public class ContentManager : IDisposable
+    public class ContentManager
     {
-        IServiceProvider serviceProvider;
-
         public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
-            this.serviceProvider = serviceProvider;
             RootDirectory = rootDirectory;
         }
 
         public string RootDirectory { get; set; }
-        public IServiceProvider ServiceProvider { get { return serviceProvider; } }
 
         internal static object Placeholder(Type type)
         {
@@ -70,9 +66,6 @@ namespace Microsoft.Xna.Framework.Content
                 return (T)reader.ReadObject(input);
             }
         }
-
-        public virtual void Unload() { }
-        public void Dispose() { Unload(); }
     }
 }
 

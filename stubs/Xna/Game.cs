@@ -15,9 +15,8 @@ namespace Microsoft.Xna.Framework
 {
     public class GameTime
     {
-        internal GameTime(TimeSpan total) { TotalGameTime = total; ElapsedGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60); }
+        internal GameTime(TimeSpan total) { TotalGameTime = total; }
         public TimeSpan TotalGameTime { get; private set; }
-        public TimeSpan ElapsedGameTime { get; private set; }
     }
 
     public interface IGameComponent
@@ -25,13 +24,12 @@ namespace Microsoft.Xna.Framework
         void Initialize();
     }
 
-    public class GameComponent : IGameComponent, IDisposable
+    public class GameComponent : IGameComponent
     {
         public GameComponent(Game game) { Game = game; }
         public Game Game { get; private set; }
         public virtual void Initialize() { }
         public virtual void Update(GameTime gameTime) { }
-        public void Dispose() { }
     }
 
     public sealed class GameComponentCollection : Collection<IGameComponent> { }
@@ -47,7 +45,7 @@ namespace Microsoft.Xna.Framework
         }
     }
 
-    public class GraphicsDeviceManager : IGraphicsDeviceService, IDisposable
+    public class GraphicsDeviceManager : IGraphicsDeviceService
     {
         GraphicsDevice device;
 
@@ -63,7 +61,6 @@ namespace Microsoft.Xna.Framework
         {
             get { return device ?? (device = new GraphicsDevice(PreferredBackBufferWidth, PreferredBackBufferHeight)); }
         }
-        public void Dispose() { }
     }
 
     public class Game : IDisposable

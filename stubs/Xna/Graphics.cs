@@ -100,7 +100,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class GraphicsDevice : IDisposable
+    public class GraphicsDevice
     {
         PresentationParameters presentation = new PresentationParameters();
 
@@ -127,12 +127,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) { }
         public void ResolveBackBuffer(ResolveTexture2D destination) { }
-        public void Dispose() { }
     }
 
-    public abstract class Texture : IDisposable
+    public abstract class Texture
     {
-        public void Dispose() { }
     }
 
     public class Texture2D : Texture
@@ -164,19 +162,17 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetData<T>(T[] data) { }
     }
 
-    public class VertexBuffer : IDisposable
+    public class VertexBuffer
     {
         internal VertexBuffer() { }
         public VertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage) { }
         public VertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage) { }
         public void SetData<T>(T[] data) { }
-        public void Dispose() { }
     }
 
-    public class IndexBuffer : IDisposable
+    public class IndexBuffer
     {
         internal IndexBuffer() { }
-        public void Dispose() { }
     }
 
     public struct VertexElement
@@ -184,10 +180,9 @@ namespace Microsoft.Xna.Framework.Graphics
         public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex) { }
     }
 
-    public class VertexDeclaration : IDisposable
+    public class VertexDeclaration
     {
         public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements) { }
-        public void Dispose() { }
     }
 
     public struct VertexPositionColor
@@ -290,7 +285,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class Effect : IDisposable
+    public class Effect
     {
         internal Effect()
         {
@@ -304,7 +299,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Begin() { }
         public void Begin(SaveStateMode saveStateMode) { }
         public void End() { }
-        public void Dispose() { }
     }
 
     public class BasicEffect : Effect
@@ -380,7 +374,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class SpriteBatch : IDisposable
+    public class SpriteBatch
     {
         // The strings drawn in the frame being drawn, and in the last frame drawn.
         internal static List<string> DrawingFrame = new List<string>();
@@ -413,8 +407,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             DrawingFrame.Add(text.ToString());
         }
-
-        public void Dispose() { }
     }
 }
 

@@ -12,7 +12,6 @@ namespace Microsoft.Xna.Framework
     {
         public const float Pi = (float)Math.PI;
         public const float TwoPi = (float)(Math.PI * 2.0);
-        public const float PiOver2 = (float)(Math.PI / 2.0);
         public const float PiOver4 = (float)(Math.PI / 4.0);
         public static float Clamp(float value, float min, float max) { return value > max ? max : (value < min ? min : value); }
         public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
@@ -56,8 +55,6 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 Forward { get { return new Vector3(0, 0, -1); } }
         public static Vector3 Backward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
         public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
 
         public float Length() { return N.Length(); }
@@ -99,8 +96,6 @@ namespace Microsoft.Xna.Framework
         public float X, Y, Z, W;
         public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
         public Vector4(Vector3 v, float w) { X = v.X; Y = v.Y; Z = v.Z; W = w; }
-        public static Vector4 Zero { get { return new Vector4(); } }
-        public static Vector4 One { get { return new Vector4(1, 1, 1, 1); } }
         public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
         {
             return new Vector4(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t, a.W + (b.W - a.W) * t);
