@@ -77,13 +77,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public float MipMapLevelOfDetailBias { get; set; }
     }
 
+    // The device's collections and an effect's parameters and techniques keep nothing that is read
+    // back, so each answers every index or name with one object.
     public class SamplerStateCollection
     {
-        SamplerState[] states = new SamplerState[16];
-        public SamplerState this[int index]
-        {
-            get { return states[index] ?? (states[index] = new SamplerState()); }
-        }
+        SamplerState state = new SamplerState();
+        public SamplerState this[int index] { get { return state; } }
     }
 
     public class VertexStream
@@ -93,11 +92,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class VertexStreamCollection
     {
-        VertexStream[] streams = new VertexStream[16];
-        public VertexStream this[int index]
-        {
-            get { return streams[index] ?? (streams[index] = new VertexStream()); }
-        }
+        VertexStream stream = new VertexStream();
+        public VertexStream this[int index] { get { return stream; } }
     }
 
     public class GraphicsDevice
@@ -231,16 +227,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectParameterCollection
     {
-        Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
-        public EffectParameter this[string name]
-        {
-            get
-            {
-                EffectParameter parameter;
-                if (!parameters.TryGetValue(name, out parameter)) parameters[name] = parameter = new EffectParameter();
-                return parameter;
-            }
-        }
+        EffectParameter parameter = new EffectParameter();
+        public EffectParameter this[string name] { get { return parameter; } }
     }
 
     public class EffectPass
@@ -263,26 +251,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectTechniqueCollection
     {
-        Dictionary<string, EffectTechnique> byName = new Dictionary<string, EffectTechnique>();
-        Dictionary<int, EffectTechnique> byIndex = new Dictionary<int, EffectTechnique>();
-        public EffectTechnique this[string name]
-        {
-            get
-            {
-                EffectTechnique technique;
-                if (!byName.TryGetValue(name, out technique)) byName[name] = technique = new EffectTechnique();
-                return technique;
-            }
-        }
-        public EffectTechnique this[int index]
-        {
-            get
-            {
-                EffectTechnique technique;
-                if (!byIndex.TryGetValue(index, out technique)) byIndex[index] = technique = new EffectTechnique();
-                return technique;
-            }
-        }
+        EffectTechnique technique = new EffectTechnique();
+        public EffectTechnique this[string name] { get { return technique; } }
+        public EffectTechnique this[int index] { get { return technique; } }
     }
 
     public class Effect
@@ -309,14 +280,14 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class ModelMeshPart
     {
-        internal ModelMeshPart() { VertexDeclaration = null; }
+        internal ModelMeshPart() { }
         public Effect Effect { get; set; }
         public int BaseVertex { get { return 0; } }
         public int NumVertices { get { return 0; } }
         public int PrimitiveCount { get { return 0; } }
         public int StartIndex { get { return 0; } }
         public int VertexStride { get { return 0; } }
-        public VertexDeclaration VertexDeclaration { get; private set; }
+        public VertexDeclaration VertexDeclaration { get { return null; } }
     }
 
     public sealed class ModelMeshPartCollection : ReadOnlyCollection<ModelMeshPart>
