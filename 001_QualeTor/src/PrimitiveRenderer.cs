@@ -991,9 +991,9 @@ namespace QualeTor
 			float upComp = Vector3.Dot(lineVec, cameraUp);
 			Vector2 sideVecScreenSpace = new Vector2(upComp, rightComp);
 			// If the line points along the camera forward axis, or start equals end, both
-			// components are 0. Normalize then divides by zero and the side vector carries
-			// non-finite values into the vertices.
-			sideVecScreenSpace.Normalize();
+			// components are 0; it is left at 0, so the strip has no width.
+			if (rightComp != 0 || upComp != 0)
+			{ sideVecScreenSpace.Normalize(); }
 			// Each side is offset by half the thickness, so a thickness of 2 places the edges 1
 			// unit either side of the line.
 			sideVecScreenSpace *= thickness * 0.5f;
