@@ -63,7 +63,9 @@ namespace Tests
                 level.SaveLevel(writer);
 
             LevelManager levels = new LevelManager();
-            Assert.True(levels.LoadLevelIntoMemory(path, "B2"));
+            // the file is read while another reader has it open too
+            using (File.OpenRead(path))
+                Assert.True(levels.LoadLevelIntoMemory(path, "B2"));
             File.Delete(path);
 
             OrganonLevel loaded = levels.GetSelectedLevel(0);

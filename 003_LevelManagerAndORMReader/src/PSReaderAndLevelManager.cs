@@ -48,31 +48,34 @@ namespace LevelManagerAndORMReader
         {
             OrganonLevel newLevel = new OrganonLevel();
             newLevel.name = justName;
-            // The file is opened for reading with no using block; if LoadLevel throws, the stream
-            // stays open and the level is not added.
-            BinaryReader binReader = new BinaryReader(File.Open(pathIncludingName, FileMode.Open));
-            newLevel.LoadLevel(binReader);
-            binReader.Close();
+            // The file is opened only for reading; if LoadLevel throws, the stream is closed and the
+            // level is not added.
+            BinaryReader binReader = new BinaryReader(File.Open(pathIncludingName, FileMode.Open, FileAccess.Read, FileShare.Read));
+            try { newLevel.LoadLevel(binReader); }
+            finally { binReader.Close(); }
             AddLevel(newLevel);
             return true;
         }
         public bool LoadLevelFromMegaFileStream(string pathIncludingName)
         {
             OrganonLevel newLevel;
-            BinaryReader binReader = new BinaryReader(File.Open(pathIncludingName, FileMode.Open));
-            // The loose-file count is one byte, so at most 255 levels, while the content reader
-            // and the writer use a four-byte int; the two layouts are not interchangeable.
-            int numberOfLevelsInFile = binReader.ReadByte();
-            for (int i = 0; i < numberOfLevelsInFile; ++i)
+            BinaryReader binReader = new BinaryReader(File.Open(pathIncludingName, FileMode.Open, FileAccess.Read, FileShare.Read));
+            try
             {
-                newLevel = new OrganonLevel();
-                // Every level read from a combined file gets the same name, so names cannot tell
-                // these levels apart.
-                newLevel.name = "A1";
-                newLevel.LoadLevel(binReader);
-                AddLevel(newLevel);
+                // The loose-file count is one byte, so at most 255 levels, while the content reader
+                // and the writer use a four-byte int; the two layouts are not interchangeable.
+                int numberOfLevelsInFile = binReader.ReadByte();
+                for (int i = 0; i < numberOfLevelsInFile; ++i)
+                {
+                    newLevel = new OrganonLevel();
+                    // Every level read from a combined file gets the same name, so names cannot tell
+                    // these levels apart.
+                    newLevel.name = "A1";
+                    newLevel.LoadLevel(binReader);
+                    AddLevel(newLevel);
+                }
             }
-            binReader.Close();
+            finally { binReader.Close(); }
             return true;
         }
         public bool LoadLevelFromMegaFileContentReader(ContentReader conReader)
