@@ -104,6 +104,7 @@ namespace Tests
             Assert.Equal(new string[] { "High Score", score.ToString() }, new ArraySegment<string>(won, 13, 2).ToArray());
             Assert.StartsWith("LEVEL\n02\nSTART\n", shown["next"]);
             Assert.Equal(score, LoadSave(saves).GetOverallTopScore(1));
+            Assert.False(LoadSave(saves).IsEmpty);
 
             shown = Play(ToMenu + "DPadDown\n10\nA\n60\n@scores\nB\n60\nDPadUp\n10\nA\n60\n@select\n", saves);
 

@@ -200,7 +200,7 @@ namespace GameScreensAndMenus
 
         internal int GetTransitionCounter()
         {
-            return numberTransitionInFrames;
+            return transitionCounter;
         }
 
         // Private Methods

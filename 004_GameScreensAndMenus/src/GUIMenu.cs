@@ -280,6 +280,7 @@ namespace GameScreensAndMenus
             menuItemsByName.Remove(menuItemName);
             menuItems.Remove(temp);
             parentGUI.RemoveItem(temp);
+            if (currentMenuItem >= menuItems.Count) { currentMenuItem = menuItems.Count - 1; }
 
         }
 

@@ -61,9 +61,8 @@ namespace GameScreensAndMenus
             InitialiseToDefaultValues(left, top, textHeading, selectionTextPositionOffset, GUIMenuSliderType.Numeric);
             this.numericSliderMin = minValue;
             this.numericSliderMax = maxValue;
-            // Start values outside the range are not replaced here, because the condition accepts
-            // any value that meets either bound.
-            this.sliderValueOrIndex = startValue >= minValue || startValue<=maxValue ? startValue : minValue;
+            // Start values outside the range are replaced by the minimum.
+            this.sliderValueOrIndex = startValue >= minValue && startValue<=maxValue ? startValue : minValue;
         }
 
         internal GUIMenuSlider(float left, float top, string textHeading,
@@ -74,7 +73,7 @@ namespace GameScreensAndMenus
             this.numericSliderMax = numberOfSegments;
             // numberOfSegments becomes the maximum, so the value runs from 0 to that many filled
             // segments.
-            this.sliderValueOrIndex = startNumberOfSegments >= 0 || startNumberOfSegments <= numberOfSegments ? startNumberOfSegments : numericSliderMin;
+            this.sliderValueOrIndex = startNumberOfSegments >= 0 && startNumberOfSegments <= numberOfSegments ? startNumberOfSegments : numericSliderMin;
         }
 
         private void InitialiseToDefaultValues(float left, float top, string textHeading, float SelectioTextOffset, GUIMenuSliderType slidertype)

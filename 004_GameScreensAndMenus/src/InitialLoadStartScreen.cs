@@ -100,9 +100,9 @@ namespace GameScreensAndMenus
                 haveMadeFirstUpdate = true;
             }
 
-            // Exchanging the field with its own value reads it atomically. Frames over 60 must be
-            // more than 4, so the earliest exit is frame 241, about 4 s.
-            if ((1 == System.Threading.Interlocked.Exchange(ref ScreenManager.finishedLoading, ScreenManager.finishedLoading))
+            // Comparing the field with 0 and writing 0 only over 0 reads it atomically. Frames over
+            // 60 must be more than 4, so the earliest exit is frame 241, about 4 s.
+            if ((1 == System.Threading.Interlocked.CompareExchange(ref ScreenManager.finishedLoading, 0, 0))
                 && ((float)frameCounter / (float)60 > 4)) // secs to first frames
             {
                 ScreenManager.CheckForTrialMode();
@@ -199,7 +199,7 @@ namespace GameScreensAndMenus
 
             // SpriteBlendMode.None writes opaque pixels over the black clear, so the fade comes
             // only from ModulateBrightness.
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             ScreenManager.BlendTransitionsAndLogos.Begin(SaveStateMode.None);
 
             ScreenManager.BlendTransitionsAndLogos.CurrentTechnique.Passes[0].Begin();

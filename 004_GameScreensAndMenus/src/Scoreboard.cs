@@ -326,6 +326,7 @@ namespace GameScreensAndMenus
                     // j is already a 0-based index, so it goes straight to the board without level
                     // conversion.
                     scoreboard.AddScore(j,iScore);
+                    this.isEmpty = false;
                 }
             }
         }

@@ -322,7 +322,7 @@ namespace GameScreensAndMenus
             BlendTransitionsAndLogos.Parameters["TransitionModulateAlpha"].SetValue(modAlpha);
             BlendTransitionsAndLogos.Parameters["TransitionSourceAlpha"].SetValue(srcoAlpha);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             BlendTransitionsAndLogos.Begin(SaveStateMode.None);
 
             BlendTransitionsAndLogos.CurrentTechnique.Passes[0].Begin();
@@ -404,7 +404,7 @@ namespace GameScreensAndMenus
             BlendTransitionsAndLogos.Parameters["TransitionSourceAlpha"].SetValue(srcoAlpha);  // B , the other guy
 
             // SaveState brings back the device states the shader pass changes once the batch ends.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             BlendTransitionsAndLogos.Begin(SaveStateMode.None);
 
             BlendTransitionsAndLogos.CurrentTechnique.Passes[0].Begin();

@@ -263,7 +263,7 @@ namespace GameScreensAndMenus
 
                 // The effect pass begins after the sprite batch so its shader applies to the
                 // sprites drawn before End.
-                Screen.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                Screen.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
                 ScreenManager.BlendTransitionsAndLogos.Begin(SaveStateMode.None);
                 ScreenManager.BlendTransitionsAndLogos.CurrentTechnique.Passes[0].Begin();
 
@@ -289,7 +289,7 @@ namespace GameScreensAndMenus
                     int playstationlogoheight = (int)(this.PressAToStart.Height * rescalemul);
 
 
-                    Screen.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                    Screen.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
                     #region fade in pressa
                     // Clamping the -0.5..1.5 cycle to 0..1 keeps alpha in range; multiplied by the

@@ -20,7 +20,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SaveStateMode { None, SaveState }
     public enum SpriteBlendMode { None, AlphaBlend, Additive }
     public enum SpriteEffects { None, FlipHorizontally }
-    public enum SpriteSortMode { Deferred }
+    public enum SpriteSortMode { Deferred, Immediate }
     public enum SurfaceFormat { Color, Alpha8, HalfVector2, NormalizedByte4, Rgba1010102 }
     public enum TextureAddressMode { Wrap, Clamp, Border }
     public enum TextureFilter { Linear }

@@ -71,7 +71,7 @@ namespace CubeRendererForTitles
         internal void DrawNormal()
         {
             // Draw texture
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             // Apply the pixel shader
             pixelShaders.Begin();
             pixelShaders.CurrentTechnique.Passes[0].Begin();
@@ -100,7 +100,7 @@ namespace CubeRendererForTitles
             float whiten = 0.5f;
 
             // Draw unprocessed image to texture
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             pixelShaders.Parameters["Whiten"].SetValue(whiten);
             // Apply the pixel shader
             pixelShaders.CurrentTechnique = pixelShaders.Techniques["SaturateToWhite"];
@@ -124,7 +124,7 @@ namespace CubeRendererForTitles
             int h = logoTexture.Height;
 
             // Draw unprocessed image to texture
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             pixelShaders.Parameters["Whiten"].SetValue((whiten * glow.currentValue) - 0.1f);
             // Apply the pixel shader
             pixelShaders.CurrentTechnique = pixelShaders.Techniques["SaturateToWhite"];

@@ -43,10 +43,9 @@ namespace DashboardAndStorage
             {
                 String ScoreString = streamReader.ReadLine();
 
-                // Every score loaded is 1000 higher than the value saved. ReadLine returns null at
-                // end of file, and Convert.ToInt32 turns null into 0, so a short file gives 1000
-                // for each missing line.
-                levelScores[i] = Convert.ToInt32(ScoreString)+1000;
+                // ReadLine returns null at end of file, and Convert.ToInt32 turns null into 0, so a
+                // short file gives 0 for each missing line.
+                levelScores[i] = Convert.ToInt32(ScoreString);
             }
         }
     }
@@ -202,9 +201,8 @@ namespace DashboardAndStorage
             }
             else
             {
-                // OpenWrite does not truncate the file, so if the new data is shorter than the
-                // old, the old trailing bytes remain.
-                fileStream = File.OpenWrite(filename);
+                // Truncate empties the file, so no old trailing bytes remain after shorter data.
+                fileStream = File.Open(filename, FileMode.Truncate);
             }
 
             if(fileStream!=null)
@@ -242,9 +240,8 @@ namespace DashboardAndStorage
                 {
                     BinaryReader reader = new BinaryReader(fileStream);
 
-                    if (loaderFunc != null) { loaderFunc(reader); }
-
-                    reader.Close();
+                    try { if (loaderFunc != null) { loaderFunc(reader); } }
+                    finally { reader.Close(); DisposeOfContainer(); }
                     haveLoadedDataFromCurrentDeviceAtleastOnce = true;
                 }
             }

@@ -375,9 +375,8 @@ namespace GameScreensAndMenus.HUD
             }
 
             // The effect's pass is begun after spriteBatch.Begin and ended after spriteBatch.End.
-            // Because the batch is deferred, the sprites are only flushed at End, while technique
-            // 2 is still applied.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            // The batch is immediate, so the sprite is drawn while technique 2 is applied.
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
             renderPolygons.Begin(SaveStateMode.None);
             renderPolygons.CurrentTechnique.Passes[0].Begin();
 

@@ -46,11 +46,11 @@ namespace GameScreensAndMenus.Organism
 
          
         /// <summary>
-        /// This enqueues every index again without clearing the queue, so calling it a second time
-        /// leaves duplicate indices in the queue.
+        /// This clears the queue and enqueues every index again.
         /// </summary>
         public void ResetList()
         {
+            nextFreeInactive.Clear();
             for(int i = 0; i<maximumNumberOfItems; i++)
             {                
                 listActiveAndInactive[i] = InactiveIndex;
