@@ -103,8 +103,9 @@ namespace Tests
             Assert.Equal(int.Parse(won[4]) + int.Parse(won[6]) + 300, score);
             Assert.Equal(new string[] { "High Score", score.ToString() }, new ArraySegment<string>(won, 13, 2).ToArray());
             Assert.StartsWith("LEVEL\n02\nSTART\n", shown["next"]);
-            Assert.Equal(score, LoadSave(saves).GetOverallTopScore(1));
-            Assert.False(LoadSave(saves).IsEmpty);
+            ScoreBoard loaded = LoadSave(saves);
+            Assert.Equal(score, loaded.GetOverallTopScore(1));
+            Assert.False(loaded.IsEmpty);
 
             shown = Play(ToMenu + "DPadDown\n10\nA\n60\n@scores\nB\n60\nDPadUp\n10\nA\n60\n@select\n", saves);
 
