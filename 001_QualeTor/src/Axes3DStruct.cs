@@ -298,8 +298,7 @@ namespace QualeTor
         /// <returns></returns>
         public Matrix GetAxes()
         {
-            Matrix mat = rotation;
-            return mat;
+            return rotation;
         }
 
 

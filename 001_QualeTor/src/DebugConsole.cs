@@ -266,7 +266,7 @@ namespace QualeTor
         /// The storage-device selector's callback for Save: writes the variables to the save
         /// folder named in LoadContent.
         /// </summary>
-        public static void SaveFiles2(IAsyncResult res)
+        public static void SaveFiles(IAsyncResult res)
         {
             StorageDevice device = Guide.EndShowStorageDeviceSelector(res);
             if (device == null || !device.IsConnected)
@@ -280,7 +280,7 @@ namespace QualeTor
 
         public static void Save()
         {
-            Guide.BeginShowStorageDeviceSelector(SaveFiles2, null);
+            Guide.BeginShowStorageDeviceSelector(SaveFiles, null);
         }
 
         /// <summary>

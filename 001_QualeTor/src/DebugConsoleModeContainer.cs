@@ -145,7 +145,7 @@ namespace QualeTor
             {
                 spriteBatch.DrawString(spriteFont, itemText(positionInList), stringPosition,
                     positionInList == itemIndexing ? selectedTextColour : textColour);
-                stringPosition.Y += 17;
+                stringPosition.Y += charHeight;
             }
         }
         #endregion

@@ -109,12 +109,12 @@ namespace QualeTor
         internal int TimeFromStartToStopMicroSeconds
         {
             // Double division keeps sub-millisecond resolution before truncating to int.
-            get { return (int)(((double)tickCountDifference / DebugTimer.TicksPerMicrosecondDoublePrecision)); }
+            get { return (int)(tickCountDifference / DebugTimer.TicksPerMicrosecondDoublePrecision); }
         }
 
         internal int AveragedTimeFromStartToStopMicroSeconds
         {
-            get { return (int)(((double)lastAveragedTickCountDifference / DebugTimer.TicksPerMicrosecondDoublePrecision)); }
+            get { return (int)(lastAveragedTickCountDifference / DebugTimer.TicksPerMicrosecondDoublePrecision); }
         }
 
         internal long Counter

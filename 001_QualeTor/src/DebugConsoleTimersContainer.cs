@@ -41,8 +41,7 @@ namespace QualeTor
 
             int listIndex, positionInList;
 
-            // 6 might have to be defined elsewhere, as we may want to resize the Console.
-            for (listIndex = 0, positionInList = itemIndexing - cursorPosInDisplay; ((listIndex < 6) && (positionInList < itemListCount)); listIndex++, positionInList++)
+            for (listIndex = 0, positionInList = itemIndexing - cursorPosInDisplay; ((listIndex < maxDisplayable) && (positionInList < itemListCount)); listIndex++, positionInList++)
             {
                 if (itemIndexing == positionInList)
                 {
@@ -66,7 +65,7 @@ namespace QualeTor
                         timerToDisplay.TimeFromStartToStopMicroSeconds + " MilliSecs " + timerToDisplay.TimeFromStartToStopMilliSeconds, stringPosition, defaultColour);
                 }
 
-                stringPosition.Y += 17;
+                stringPosition.Y += charHeight;
             }
         }
 

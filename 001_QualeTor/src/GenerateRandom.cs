@@ -90,7 +90,7 @@ namespace QualeTor
         }
 
         /// <summary>A random rotation, with no translation.</summary>
-        public static Matrix RotationMatrix2()
+        public static Matrix RotationMatrix()
         {
             return Matrix.CreateFromAxisAngle(DirectionVector(), Float(MathHelper.TwoPi));
         }

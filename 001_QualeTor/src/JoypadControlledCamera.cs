@@ -204,24 +204,24 @@ namespace QualeTor
         #region SetDirection
         /// <summary> Set Direction
         /// </summary>
-        public void SetDirection(Microsoft.Xna.Framework.Vector3 zAxis)
+        public void SetDirection(Vector3 zAxis)
         {
             // A zero vector cannot be normalized and yields NaN components, which then spread into
             // the whole rotation.
             zAxis.Normalize();
 
-            Microsoft.Xna.Framework.Vector3 xAxis, yAxis;
+            Vector3 xAxis, yAxis;
 
-            Microsoft.Xna.Framework.Vector3 zAxis2 = Microsoft.Xna.Framework.Vector3.Zero;
-            zAxis2.X = 0.0f; zAxis2.Y = 1.0f; zAxis2.Z = 0.0f;
+            Vector3 up = Vector3.Zero;
+            up.X = 0.0f; up.Y = 1.0f; up.Z = 0.0f;
             // World up crossed with the new Z gives a horizontal X axis, so the camera has no
             // roll; if zAxis is parallel to world up the cross product is zero and normalizing
             // gives NaN.
-            Microsoft.Xna.Framework.Vector3.Cross(ref zAxis2, ref zAxis, out xAxis);
+            Vector3.Cross(ref up, ref zAxis, out xAxis);
             xAxis.Normalize();
 
             // Z and X are unit length and perpendicular, so Y needs no normalizing.
-            Microsoft.Xna.Framework.Vector3.Cross(ref zAxis, ref xAxis, out yAxis);
+            Vector3.Cross(ref zAxis, ref xAxis, out yAxis);
 
             rotation.M11 = xAxis.X; rotation.M21 = yAxis.X; rotation.M31 = zAxis.X; rotation.M41 = 0.0f;
             rotation.M12 = xAxis.Y; rotation.M22 = yAxis.Y; rotation.M32 = zAxis.Y; rotation.M42 = 0.0f;

@@ -134,7 +134,6 @@ namespace QualeTor
 		// Set states and send batches to the renderer.
 		public void DrawBatches ()
 		{
-			VertexPositionColorTexture[] pBuffer = polygonBuffer;
 			PrimitiveType pType = PrimitiveType.TriangleList;
 			int technique_i = 0;
 
@@ -213,7 +212,7 @@ namespace QualeTor
 				// Each batch draws straight from the shared array starting at its own startIndex,
 				// so the batch ranges must not overlap. Vertices written while no batch was
 				// started belong to no batch and are never drawn.
-				graphicsDevice.DrawUserPrimitives(pType, pBuffer, prB.startIndex, prB.numPrimitives);
+				graphicsDevice.DrawUserPrimitives(pType, polygonBuffer, prB.startIndex, prB.numPrimitives);
 				renderSimplePolygons.CurrentTechnique.Passes[0].End();
 				renderSimplePolygons.End();
 			}

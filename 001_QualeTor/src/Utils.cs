@@ -38,7 +38,6 @@ namespace QualeTor
                 // from where the current value sits between them.
                 float newValue = lastTargetValue + ((targetValue - lastTargetValue) * 
                     GeneralMathsHelpers.SmoothStepValidated(lastTargetValue, targetValue, currentValue));
-                GeneralMathsHelpers.SmoothStepValidated(lastTargetValue, targetValue, currentValue);
                 return newValue;
             }
         }
@@ -366,7 +365,7 @@ namespace QualeTor
         {
             // Gives the position as a fraction from 0 to 1; a start equal to the end divides by
             // zero.
-            return (float)(countValue - startValue) / (float)(endValue - startValue);
+            return (float)(countValue - startValue) / (endValue - startValue);
         }
 
         public void Start()
@@ -427,9 +426,7 @@ namespace QualeTor
 
         public static PrimitiveRendererBatch CreateNewInstance()
         {
-            PrimitiveRendererBatch newInst
-                = new PrimitiveRendererBatch(PrimitiveRendererType.Quadrilateral);
-            return newInst;
+            return new PrimitiveRendererBatch(PrimitiveRendererType.Quadrilateral);
         }
 
         public void ResetToNewInstance(PrimitiveRendererType primitiveType)

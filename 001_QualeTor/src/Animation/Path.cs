@@ -51,12 +51,12 @@ namespace QualeTor.Animation
                 return pathPoints[pathPoints.Count - 1];
 
             int numPositions = pathPoints.Count - 1;
-            int exactIndex = (int)((float)numPositions * t);
+            int exactIndex = (int)(numPositions * t);
             int nextIndex = exactIndex + 1;
 
-            float exactIndexPosition = (float)exactIndex * (1.0f / (float)numPositions);
+            float exactIndexPosition = exactIndex * (1.0f / numPositions);
             float distancePastExact = t - exactIndexPosition;
-            float distanceCovered = distancePastExact / (1.0f / (float)numPositions);
+            float distanceCovered = distancePastExact / (1.0f / numPositions);
             return Vector3.Lerp(pathPoints[exactIndex], pathPoints[nextIndex], distanceCovered);
         }
 
@@ -83,12 +83,12 @@ namespace QualeTor.Animation
 
 
             int numPositions = pathPoints.Count - 1;
-            int exactIndex = (int)((float)numPositions * t);
+            int exactIndex = (int)(numPositions * t);
             int nextIndex = exactIndex + 1;
 
-            float exactIndexPosition = (float)exactIndex * (1.0f / (float)numPositions);
+            float exactIndexPosition = exactIndex * (1.0f / numPositions);
             float distancePastExact = t - exactIndexPosition;
-            float distanceCovered = distancePastExact / (1.0f / (float)numPositions);
+            float distanceCovered = distancePastExact / (1.0f / numPositions);
 
             // Two equal consecutive points give a zero vector whose normalisation is NaN, which
             // spreads into the result.

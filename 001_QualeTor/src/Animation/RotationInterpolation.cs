@@ -57,13 +57,10 @@ namespace QualeTor.Animation
             float partLength = 1f / count;
             float n0 = n * partLength;
 
-            int a = n;
-            // Safe because t < 1 keeps n at most count - 1.
-            int b = n+1;
-
             float localt = (t - n0) / partLength;
 
-            Quaternion result = Quaternion.Slerp(this.rotations[a], this.rotations[b], localt);
+            // n + 1 is safe because t < 1 keeps n at most count - 1.
+            Quaternion result = Quaternion.Slerp(this.rotations[n], this.rotations[n + 1], localt);
 
             return Matrix.CreateFromQuaternion(result);
         }

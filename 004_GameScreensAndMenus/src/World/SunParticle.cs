@@ -67,7 +67,7 @@ namespace GameScreensAndMenus.World
 
             
             positionAndDirection = new Axes3DStruct(
-                    GenerateRandom.RotationMatrix2());
+                    GenerateRandom.RotationMatrix());
         }
 
         #endregion
