@@ -13,9 +13,6 @@ namespace QualeTor
         ThickLine
     }
 
-    /// <summary>
-    /// SIMPLIFIED
-    /// </summary>
     struct SimplePolygon
     {
         VertexPositionColor A;
