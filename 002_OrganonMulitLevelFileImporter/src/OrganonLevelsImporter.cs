@@ -17,10 +17,8 @@ namespace OrganonMulitLevelFileImporter
     {
         public override LevelManager Import(string filename, ContentImporterContext context)
         {
-            string lvlFileContent = System.IO.File.ReadAllText(@filename);
-            
             LevelManager lvlManager = new LevelManager();
-            lvlManager.LoadLevelFromMegaFileStream(@filename);
+            lvlManager.LoadLevelFromMegaFileStream(filename);
             
             return lvlManager;
         }
