@@ -95,24 +95,24 @@ namespace LevelManagerAndORMReader
                     MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
                     MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
 
-                    MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
+                    MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
 
                     MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
                     AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
 
-                    SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    OrganismBoldness.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
+                    SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    OrganismBoldness.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
 
-                    SunOrbColourR.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    SunOrbColourG.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    SunOrbColourB.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
+                    SunOrbColourR.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    SunOrbColourG.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    SunOrbColourB.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
 
-                    SunraysColourR.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    SunraysColourG.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
-                    SunraysColourB.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadSingle()));
+                    SunraysColourR.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    SunraysColourG.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
+                    SunraysColourB.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
                 }
             }
             // Tangents are computed only after all keys are added, since flat tangents depend on
@@ -155,24 +155,24 @@ namespace LevelManagerAndORMReader
                     MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
                     MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
 
-                    MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
+                    MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
 
                     MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
                     AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
 
-                    SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    OrganismBoldness.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
+                    SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    OrganismBoldness.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
 
-                    SunOrbColourR.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    SunOrbColourG.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    SunOrbColourB.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
+                    SunOrbColourR.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    SunOrbColourG.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    SunOrbColourB.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
 
-                    SunraysColourR.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    SunraysColourG.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
-                    SunraysColourB.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadSingle()));
+                    SunraysColourR.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    SunraysColourG.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
+                    SunraysColourB.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
                 }
             }
             ProcessCurve(MaximumNumberOfGoodiesOnScreen);
@@ -305,24 +305,24 @@ namespace LevelManagerAndORMReader
                 conWriter.Write((int)MaximumNumberOfGoodiesOnScreen.Keys[i].Value);
                 conWriter.Write((int)MaximumNumberOfBaddiesOnScreen.Keys[i].Value);
 
-                conWriter.Write((float)MaximumSpawnRateGoodies.Keys[i].Value);
-                conWriter.Write((float)MaximumSpawnRateBaddies.Keys[i].Value);
-                conWriter.Write((float)MinimumSpawnRateBaddies.Keys[i].Value);
+                conWriter.Write(MaximumSpawnRateGoodies.Keys[i].Value);
+                conWriter.Write(MaximumSpawnRateBaddies.Keys[i].Value);
+                conWriter.Write(MinimumSpawnRateBaddies.Keys[i].Value);
 
                 conWriter.Write((int)MaximumDistanceCanTravel.Keys[i].Value);
                 conWriter.Write((int)AttackJumpHowManyBlocksInFront.Keys[i].Value);
 
-                conWriter.Write((float)SunEnergyMultiplier.Keys[i].Value);
-                conWriter.Write((float)OrganismAggression.Keys[i].Value);
-                conWriter.Write((float)OrganismBoldness.Keys[i].Value);
+                conWriter.Write(SunEnergyMultiplier.Keys[i].Value);
+                conWriter.Write(OrganismAggression.Keys[i].Value);
+                conWriter.Write(OrganismBoldness.Keys[i].Value);
 
-                conWriter.Write((float)SunOrbColourR.Keys[i].Value);
-                conWriter.Write((float)SunOrbColourG.Keys[i].Value);
-                conWriter.Write((float)SunOrbColourB.Keys[i].Value);
+                conWriter.Write(SunOrbColourR.Keys[i].Value);
+                conWriter.Write(SunOrbColourG.Keys[i].Value);
+                conWriter.Write(SunOrbColourB.Keys[i].Value);
 
-                conWriter.Write((float)SunraysColourR.Keys[i].Value);
-                conWriter.Write((float)SunraysColourG.Keys[i].Value);
-                conWriter.Write((float)SunraysColourB.Keys[i].Value);
+                conWriter.Write(SunraysColourR.Keys[i].Value);
+                conWriter.Write(SunraysColourG.Keys[i].Value);
+                conWriter.Write(SunraysColourB.Keys[i].Value);
             }
         }
     }

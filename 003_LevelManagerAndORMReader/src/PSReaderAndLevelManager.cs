@@ -152,7 +152,7 @@ namespace LevelManagerAndORMReader
         public OrganonLevel()
         {
             name = "NotGiven";
-            randSeed = 0; ;
+            randSeed = 0;
             goodiesBlocks = null;
             baddiesBlocks = null;
             gdMaximumNumberOfGoodiesSpawned = 0;
@@ -180,28 +180,28 @@ namespace LevelManagerAndORMReader
             LoadLevelOrganismPositions(conReader);
             LoadLevelKeyframes(conReader);
         }
-        void LoadGlobalData(BinaryReader binWriter)
+        void LoadGlobalData(BinaryReader binReader)
         {
             // Version and stored seed are read only to advance the stream; randSeed is rebuilt
             // later from the goodies positions.
-            binWriter.ReadInt32();//gd_Version = 2 in current file format used by PSEditor
-            binWriter.ReadInt32();//randSeed
+            binReader.ReadInt32();//gd_Version = 2 in current file format used by PSEditor
+            binReader.ReadInt32();//randSeed
 
-            gdMaximumNumberOfGoodiesSpawned = binWriter.ReadInt32();
-            gdMaximumNumberOfBaddiesSpawned = binWriter.ReadInt32();
-            gdFlipOrientationInfo = binWriter.ReadInt32();
+            gdMaximumNumberOfGoodiesSpawned = binReader.ReadInt32();
+            gdMaximumNumberOfBaddiesSpawned = binReader.ReadInt32();
+            gdFlipOrientationInfo = binReader.ReadInt32();
 
             // The four ints and four floats below are skipped but must still be consumed so the
             // position lists start at the right offset.
-            binWriter.ReadInt32();//performance
-            binWriter.ReadInt32();//memory
-            binWriter.ReadInt32();//execution
-            binWriter.ReadInt32();//gd_rating
+            binReader.ReadInt32();//performance
+            binReader.ReadInt32();//memory
+            binReader.ReadInt32();//execution
+            binReader.ReadInt32();//gd_rating
 
-            binWriter.ReadSingle();//colour r, was not used.
-            binWriter.ReadSingle();//colour g, was not used.
-            binWriter.ReadSingle();//colour b, was not used.
-            binWriter.ReadSingle();//eyeMulitplier, discarded as was not really used.
+            binReader.ReadSingle();//colour r, was not used.
+            binReader.ReadSingle();//colour g, was not used.
+            binReader.ReadSingle();//colour b, was not used.
+            binReader.ReadSingle();//eyeMulitplier, discarded as was not really used.
         }
 
         void LoadGlobalData(ContentReader conReader)
@@ -252,14 +252,14 @@ namespace LevelManagerAndORMReader
             goodiesBlocks = new int[numOfGoodyies];
             for (int i = 0; i < numOfGoodyies; ++i)
             {
-                goodiesBlocks[i] = conReader.ReadInt32(); ;
+                goodiesBlocks[i] = conReader.ReadInt32();
                 randSeed += goodiesBlocks[i] % 5;
             }
             int numOfBaddies = conReader.ReadInt32();
             baddiesBlocks = new int[numOfBaddies];
             for (int i = 0; i < numOfBaddies; ++i)
             {
-                baddiesBlocks[i] = conReader.ReadInt32(); ;
+                baddiesBlocks[i] = conReader.ReadInt32();
             }
         }
         void LoadLevelKeyframes(BinaryReader binReader)
@@ -284,22 +284,22 @@ namespace LevelManagerAndORMReader
         /// </summary>
         void SaveGlobalData(BinaryWriter conWriter)
         {
-            conWriter.Write((int)(2));
-            conWriter.Write((int)(0));//randSeed = 0;
+            conWriter.Write(2);
+            conWriter.Write(0);//randSeed = 0;
 
-            conWriter.Write((int)(gdMaximumNumberOfGoodiesSpawned));
-            conWriter.Write((int)(gdMaximumNumberOfBaddiesSpawned));
-            conWriter.Write((int)(gdFlipOrientationInfo));
+            conWriter.Write(gdMaximumNumberOfGoodiesSpawned);
+            conWriter.Write(gdMaximumNumberOfBaddiesSpawned);
+            conWriter.Write(gdFlipOrientationInfo);
 
-            conWriter.Write((int)(0));//performance
-            conWriter.Write((int)(0));//memory
-            conWriter.Write((int)(0));//execution
-            conWriter.Write((int)(0));//gd_rating
+            conWriter.Write(0);//performance
+            conWriter.Write(0);//memory
+            conWriter.Write(0);//execution
+            conWriter.Write(0);//gd_rating
             //colour, mult (not used, colour, and doubt eye would have even worked even when used)
-            conWriter.Write((float)(0));//colour r, was not used.
-            conWriter.Write((float)(0));//colour g, was not used.
-            conWriter.Write((float)(0));//colour b, was not used.
-            conWriter.Write((float)(0));
+            conWriter.Write(0.0f);//colour r, was not used.
+            conWriter.Write(0.0f);//colour g, was not used.
+            conWriter.Write(0.0f);//colour b, was not used.
+            conWriter.Write(0.0f);
         }
         /// <summary>
         /// Both arrays must be non-null here; a level built with the constructor and never loaded
@@ -311,13 +311,13 @@ namespace LevelManagerAndORMReader
             conWriter.Write(numOfGoodyies);
             for (int i = 0; i < numOfGoodyies; ++i)
             {
-                conWriter.Write((int)goodiesBlocks[i]);
+                conWriter.Write(goodiesBlocks[i]);
             }
             int numOfBaddies = baddiesBlocks.Length;
             conWriter.Write(numOfBaddies);
             for (int i = 0; i < numOfBaddies; ++i)
             {
-                conWriter.Write((int)baddiesBlocks[i]);
+                conWriter.Write(baddiesBlocks[i]);
             }
         }
         void SaveLevelKeyframes(BinaryWriter conWriter)
