@@ -98,7 +98,7 @@ namespace QualeTor
                 {
                     // Alpha rises by row from 0.2 to 1.2, and the top values clamp to 1, so the
                     // panel gets darker toward the bottom.
-                    consoleBackgroundTextureColors[j + (i * 8)] = new Color(new Vector4(0f, 0f, 0.0f, 0.2f + (float)i / 7f));
+                    consoleBackgroundTextureColors[j + (i * 8)] = new Color(new Vector4(0f, 0f, 0.0f, 0.2f + i / 7f));
                 }
             }
 
