@@ -92,15 +92,15 @@ namespace LevelManagerAndORMReader
                     // Stored times are scaled by 60 into frame units, e.g. a stored 2.5 becomes
                     // key position 150, matching the frameNumber the getters take.
                     timeInSeconds *= 60f;
-                    MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
-                    MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
+                    MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadInt32()));
+                    MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadInt32()));
 
                     MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
                     MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
                     MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
 
-                    MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
-                    AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, (float)binReader.ReadInt32()));
+                    MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadInt32()));
+                    AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadInt32()));
 
                     SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
                     OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, binReader.ReadSingle()));
@@ -152,15 +152,15 @@ namespace LevelManagerAndORMReader
                     conReader.ReadInt32();//active
                     timeInSeconds = conReader.ReadSingle();
                     timeInSeconds *= 60f;
-                    MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
-                    MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
+                    MaximumNumberOfGoodiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadInt32()));
+                    MaximumNumberOfBaddiesOnScreen.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadInt32()));
 
                     MaximumSpawnRateGoodies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
                     MaximumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
                     MinimumSpawnRateBaddies.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
 
-                    MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
-                    AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, (float)conReader.ReadInt32()));
+                    MaximumDistanceCanTravel.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadInt32()));
+                    AttackJumpHowManyBlocksInFront.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadInt32()));
 
                     SunEnergyMultiplier.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
                     OrganismAggression.Keys.Add(new CurveKey(timeInSeconds, conReader.ReadSingle()));
