@@ -92,7 +92,7 @@ namespace GameScreensAndMenus
         {
             // Each cube spans 0 to 1/dimensions on every axis, e.g. dimensions 128 gives an edge
             // of about 0.0078.
-            float cubeCenterValue = 1.0f / (float)dimensions;
+            float cubeCenterValue = 1.0f / dimensions;
 
             float cubeMin = 0;
 
@@ -359,7 +359,7 @@ namespace GameScreensAndMenus
                     // The small offset moves the value off the exact integer, as the comment below
                     // says.
                     indexCornerIndexes[(i * 36) + s].X += 0.0001f;
-                    indexCornerIndexes[(i * 36) + s].Y = cubeSubTriangles[s]+ 0.0001f; ;
+                    indexCornerIndexes[(i * 36) + s].Y = cubeSubTriangles[s]+ 0.0001f;
 
                     // Move the corner out from the exact location as it will get distorted by movement in some vendors.
                 }

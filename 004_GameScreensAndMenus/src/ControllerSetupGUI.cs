@@ -30,8 +30,6 @@ namespace GameScreensAndMenus
         {
             menu.LoadContent(contentManager);
 
-            int lineSpacing = defaultFont.LineSpacing;
-
             this.ChangeMenuPosition();
             
         }

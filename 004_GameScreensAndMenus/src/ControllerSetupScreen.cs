@@ -153,16 +153,15 @@ namespace GameScreensAndMenus
 
         private void SaveControllerSetup()
         {
-            bool isAnonymousAndNotSignedIn = OrganonInput.IsAnonymous; ;
+            bool isAnonymousAndNotSignedIn = OrganonInput.IsAnonymous;
             string gamerTag = OrganonInput.GetGamertagOfActiveProfile();
             // Read for the signed-in gamertag, or anonymous, so each profile keeps its own scheme.
-            ControlScheme oldScore = (ControlScheme)Game1.GameGlobal.GameState.scoreBoard.GetControllerScheme(isAnonymousAndNotSignedIn, gamerTag);
-            ControlScheme newScore = GetControlScheme();
+            ControlScheme oldScheme = (ControlScheme)Game1.GameGlobal.GameState.scoreBoard.GetControllerScheme(isAnonymousAndNotSignedIn, gamerTag);
+            ControlScheme newScheme = GetControlScheme();
             // Disk write only when the scheme changed.
-            if (oldScore != newScore)
+            if (oldScheme != newScheme)
             {
-                int newScoreInt = (int)newScore;
-                Game1.GameGlobal.GameState.scoreBoard.SetControllerScheme(isAnonymousAndNotSignedIn, gamerTag, (int)newScoreInt);
+                Game1.GameGlobal.GameState.scoreBoard.SetControllerScheme(isAnonymousAndNotSignedIn, gamerTag, (int)newScheme);
                 Game1.GameGlobal.GameState.SaveGameToDisk();
             }
         }
@@ -291,7 +290,7 @@ namespace GameScreensAndMenus
 
         private void DrawControllerTextAtControlPoint(ControllerControlPoint cpName,TextLocator text,float scale )
         {
-            Vector2 position = GetControllerControlPoint(cpName); ;
+            Vector2 position = GetControllerControlPoint(cpName);
            
             spriteBatch.DrawString(this.font,text.text, position, GUITextColour.Selected(), 0.0f,
             text.centre, scale ,

@@ -29,8 +29,6 @@ namespace GameScreensAndMenus
     
         public override void OnScreenChangeEnterDerived(GameTime gameTime)
         {
-            int TransitionInLength = NumberOfTransitionInFrames;
-            
             // Twenty degrees in radians, spread over 60 steps, about 0.0058 radians each.
             float iAngleDegrees360 = MathHelper.ToRadians(20.0f);
             float iAngleRadian = iAngleDegrees360 / 60.0f;
@@ -47,7 +45,6 @@ namespace GameScreensAndMenus
 
         public override void TransitionOutBeginning(GameTime gameTime)
         {
-            int TransitionOutLength = NumberOfTransitionOutFrames;
         }
 
         public override void UpdateScreen_NotIncludingTransitions(GameTime gameTime)
@@ -70,7 +67,6 @@ namespace GameScreensAndMenus
 
   
             float centreX = Screen.graphicsDevice.Viewport.Width * 0.5f;
-            float centreY = Screen.graphicsDevice.Viewport.Height * 0.5f;
             // Lines are centred on the viewport width, 55 pixels apart from y=205.
             string line1 = "Alan Example";
             string line2 = "Brian Example";

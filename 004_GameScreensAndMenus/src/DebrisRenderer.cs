@@ -44,7 +44,6 @@ namespace GameScreensAndMenus
         {
             debrisImage = contentManager.Load<Texture2D>("AIGame\\DebrisParticle");
             debrisMovement = GraphicsHelpers.CreateTextureFilledRandomDirections(graphicsDevice, 128, 128, false);
-            var ved = VertexPositionTexture.VertexElements;
             vertexDeclaration = new VertexDeclaration(graphicsDevice, VertexPositionTexture.VertexElements);
             vertexStride = VertexPositionTexture.SizeInBytes;
             // Six vertices per particle (two triangles, no index buffer), so 10000 particles need

@@ -142,7 +142,7 @@ public Vector3 GetPosition()
 }
 public Vector3 GetDirection()
 {
-    return -axes.GetZAxis(); ;
+    return -axes.GetZAxis();
 }
 public Vector3 GetPositionInFrontOfFighter(float howFarInFront)
 {
@@ -192,7 +192,7 @@ public Vector3 OptionsScreenGetEyePosition()
 }
 public Vector3 OptionsScreenGetEyeDirection()
 {
-    return -axes.GetZAxis(); ;
+    return -axes.GetZAxis();
 }
 public Vector3 OptionsScreenGetEyeUp()
 {

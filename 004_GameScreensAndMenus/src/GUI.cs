@@ -187,12 +187,12 @@ namespace GameScreensAndMenus
                 // Gives the fraction of the transition done, 0 up to just under 1; for example 10
                 // of 40 frames gives 0.25. A frame count of zero gives a non-finite float instead
                 // of throwing.
-                return (float)(counterForPosition / (float)numberTransitionInFrames);
+                return counterForPosition / numberTransitionInFrames;
             }
             else if (transitionState == GUIItemTransitionState.GoingOut)
             {
                 float counterForPosition = transitionCounter;
-                return (float)(counterForPosition / (float)numberTransitionOutFrames);
+                return counterForPosition / numberTransitionOutFrames;
             }
             else
                 return 0.0f;

@@ -24,7 +24,7 @@ namespace GameScreensAndMenus
         internal bool IsAnyButtonOrDirectionPressed()
         {
             // Non-short-circuit OR; every flag is plain, so the result matches ||.
-            bool isPressed =
+            return
                 RightPressed|
                 LeftPressed | 
                 RightPressed_Dpad | 
@@ -34,7 +34,6 @@ namespace GameScreensAndMenus
                 AcceptPressed | 
                 CancelPressed | 
                 StartButtonPressed;
-            return isPressed;
         }
     }
 

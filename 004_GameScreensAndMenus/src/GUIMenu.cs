@@ -186,7 +186,7 @@ namespace GameScreensAndMenus
                 {
                     // Column position as a fraction of half the width, clamped to 1 below, so the
                     // right half is flat.
-                    val = ((float)i) / (width * 0.5f);
+                    val = i / (width * 0.5f);
 
                     if (val > 1.0f)
                     {
@@ -498,7 +498,7 @@ namespace GameScreensAndMenus
                 }
                 else
                 {
-                    menuSelectBarPosition = (int)totalHomeYPos;
+                    menuSelectBarPosition = totalHomeYPos;
                 }
             }
             else if (menuSelectBarPosition > totalHomeYPos)
@@ -510,7 +510,7 @@ namespace GameScreensAndMenus
                 }
                 else
                 {
-                    menuSelectBarPosition = (int)totalHomeYPos;
+                    menuSelectBarPosition = totalHomeYPos;
                 }
             }
 

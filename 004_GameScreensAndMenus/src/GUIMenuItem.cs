@@ -28,32 +28,26 @@ namespace GameScreensAndMenus
         /// </summary>
         internal void GetTransitionPositionAndColour(out Vector2 transitionsPos, out Color transitionColour)
         {
-            Vector2 transitionSlidePos = new Vector2();
-            Color transitionCol = new Color();
-
             float slideOutAmount = 1.0f;
 
             if (parentGUI.transitionState == GUIItemTransitionState.GoingIn)
             {
                 slideOutAmount = parentGUI.GetTransitionPosition();
-                transitionSlidePos = positionAndColour.GetBlendInPosition(slideOutAmount);
-                transitionCol = positionAndColour.GetBlendInColour(slideOutAmount);
+                transitionsPos = positionAndColour.GetBlendInPosition(slideOutAmount);
+                transitionColour = positionAndColour.GetBlendInColour(slideOutAmount);
             }
             else if (parentGUI.transitionState == GUIItemTransitionState.GoingOut)
             {
                 slideOutAmount = parentGUI.GetTransitionPosition();
-                transitionSlidePos = positionAndColour.GetBlendOutPosition(slideOutAmount);
-                transitionCol = positionAndColour.GetBlendOutColour(slideOutAmount);
+                transitionsPos = positionAndColour.GetBlendOutPosition(slideOutAmount);
+                transitionColour = positionAndColour.GetBlendOutColour(slideOutAmount);
             }
             else
             {
                 slideOutAmount = 1.0f;
-                transitionSlidePos = positionAndColour.GetBlendInPosition(slideOutAmount);
-                transitionCol = positionAndColour.GetBlendInColour(slideOutAmount);
+                transitionsPos = positionAndColour.GetBlendInPosition(slideOutAmount);
+                transitionColour = positionAndColour.GetBlendInColour(slideOutAmount);
             }
-
-            transitionsPos = transitionSlidePos;
-            transitionColour = transitionCol;
         }
     }
 }

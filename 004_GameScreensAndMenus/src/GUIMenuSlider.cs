@@ -435,7 +435,7 @@ namespace GameScreensAndMenus
         /// </summary>
         public float GetNumericGraphicalSliderValue()
         {
-            float val = (float)this.sliderValueOrIndex / (float)this.numericSliderMax;
+            float val = (float)this.sliderValueOrIndex / this.numericSliderMax;
             if (this.sliderValueOrIndex == this.numericSliderMax)
                 val = 1.0f;
             return val;

@@ -210,7 +210,7 @@ namespace GameScreensAndMenus
         public float GetOutroTransitionAmount()
         {
             // get the duration of the wait
-            float outroDuration = (float)GetOutroDuration();
+            float outroDuration = GetOutroDuration();
             float amount = 0; 
 
             // get a value between 0 and 1. slow out

@@ -40,8 +40,7 @@ namespace GameScreensAndMenus
         {
             // An anonymous entry never matches, even one holding the anonymous placeholder name.
             if (this.IsAnonymousAndNotSignedIn) return false;
-            bool isMatch = (gamertagName == gamertag_name);
-            return isMatch;
+            return (gamertagName == gamertag_name);
         }
         public string GetGamertag()
         {

@@ -239,7 +239,6 @@ namespace GameScreensAndMenus
         protected override void LoadContentDerived()
         {
             menu.LoadContent(this.contentManager);
-            int LineSpacing = defaultFont.LineSpacing;
             ChangeMenuPosition();
         }
 

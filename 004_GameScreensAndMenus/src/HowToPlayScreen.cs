@@ -42,7 +42,6 @@ namespace GameScreensAndMenus
 
         public override void TransitionOutBeginning(GameTime gameTime)
         {
-            int requiredTransitionOutFrames = NumberOfTransitionOutFrames;
         }
 
         public override void TransitionInEnded(GameTime gameTime)

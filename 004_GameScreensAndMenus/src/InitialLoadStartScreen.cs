@@ -103,7 +103,7 @@ namespace GameScreensAndMenus
             // Comparing the field with 0 and writing 0 only over 0 reads it atomically. Frames over
             // 60 must be more than 4, so the earliest exit is frame 241, about 4 s.
             if ((1 == System.Threading.Interlocked.CompareExchange(ref ScreenManager.finishedLoading, 0, 0))
-                && ((float)frameCounter / (float)60 > 4)) // secs to first frames
+                && ((float)frameCounter / 60 > 4)) // secs to first frames
             {
                 ScreenManager.CheckForTrialMode();
                 ScreenManager.RemoveBuyOptionIfItHasAlreadyBeenBought();
@@ -139,19 +139,19 @@ namespace GameScreensAndMenus
             // This value is overwritten on the next line; the fade is driven by the frame count,
             // which moves at 60 per second.
             time = (gameTime.TotalGameTime - firstUpdateTime).Milliseconds / 100f;
-            time = (float)frameCounter / (float)60; // works!
+            time = (float)frameCounter / 60; // works!
             float bg = fadeCurve.Evaluate(time);
 
 
             graphicsDevice.Clear(Color.Black);  // colour key it against
 
-            float screenX = (float)graphicsDevice.Viewport.Width * 0.5f;
-            float screenY = (float)graphicsDevice.Viewport.Height * 0.5f;
+            float screenX = graphicsDevice.Viewport.Width * 0.5f;
+            float screenY = graphicsDevice.Viewport.Height * 0.5f;
 
             int logoIntWidth = (int)(float)this.logo.Width;
             int logoIntHeight = (int)(float)this.logo.Height;
-            float adjustedXPos = (float)logoIntWidth * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
-            float adjustedYPos = (float)logoIntHeight * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
+            float adjustedXPos = logoIntWidth * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
+            float adjustedYPos = logoIntHeight * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
 
 
             Vector4 mycolor = new Vector4(1, 1, 1, bg);
@@ -165,19 +165,19 @@ namespace GameScreensAndMenus
             float time;
 
             time = (gameTime.TotalGameTime - firstUpdateTime).Milliseconds / 100f;
-            time = (float)frameCounter / (float)60; // works!
+            time = (float)frameCounter / 60; // works!
             float bg = fadeCurve.Evaluate(time);
 
 
             graphicsDevice.Clear(Color.Black);  // colour key it against
 
-            float screenX = (float)graphicsDevice.Viewport.Width * 0.5f;
-            float screenY = (float)graphicsDevice.Viewport.Height * 0.5f;
+            float screenX = graphicsDevice.Viewport.Width * 0.5f;
+            float screenY = graphicsDevice.Viewport.Height * 0.5f;
 
             int logoIntWidth = (int)(float)this.logo.Width;
             int logoIntHeight = (int)(float)this.logo.Height;
-            float adjustedXPos = (float)logoIntWidth * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
-            float adjustedYPos = (float)logoIntHeight * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
+            float adjustedXPos = logoIntWidth * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
+            float adjustedYPos = logoIntHeight * 0.5f; // if the texture has odd size, we lose a subpixel by rounding when drawing
 
             float theta = reflectionSpeed.currentValue;
             Matrix worldMatrix = Matrix.CreateRotationZ(theta);

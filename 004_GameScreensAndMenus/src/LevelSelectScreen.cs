@@ -135,11 +135,6 @@ namespace GameScreensAndMenus
 
             var c = GUITextColour.NotSelected();
 
-            var vp = graphicsDevice.Viewport;
-
-            float w = vp.Width;
-            float h = vp.Height;
-
             int maxLevels = Game1.GameGlobal.World.blockWorld.GetNumberOfLevelsLoaded();
 
             float yInfo;
@@ -196,8 +191,6 @@ namespace GameScreensAndMenus
             
             menu.LoadContent(contentManager);
 
-
-            int h = this.defaultFont.LineSpacing;
 
             ChangeMenuPosition();
 

@@ -53,7 +53,6 @@ namespace GameScreensAndMenus
             // font.
             menu.LoadContent(contentManager);
 
-            int yIncrement = defaultFont.LineSpacing;
             ChangeMenuPosition();
         }
 

@@ -199,9 +199,6 @@ namespace GameScreensAndMenus
             graphicsDevice.Clear(Color.Black);
 
             ScreenManager.TitleCubes.Draw(graphicsDevice);
-            Viewport viewport = graphicsDevice.Viewport;
-            int backBufferWidth = viewport.Width;
-            int backBufferHeight = graphicsDevice.Viewport.Height;
             gui.Draw();
         }
     }

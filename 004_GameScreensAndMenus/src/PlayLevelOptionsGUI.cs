@@ -50,8 +50,6 @@ namespace GameScreensAndMenus
             // as row height.
             menu.LoadContent(contentManager);
 
-            int cellHeight = defaultFont.LineSpacing;
-
             ChangeMenuPosition();
         }
 

@@ -134,11 +134,6 @@ namespace GameScreensAndMenus
             graphicsDevice.Clear(Color.Black);
             ScreenManager.TitleCubes.Draw(graphicsDevice);
 
-            Viewport viewPort = graphicsDevice.Viewport;
-
-            int halfWidth  = viewPort.Width / 2;
-            int halfHeight = graphicsDevice.Viewport.Height / 2;
-
             gui.Draw();
         }
 
@@ -146,7 +141,7 @@ namespace GameScreensAndMenus
         {
             // Falls back to full volume (1.0) if the slider cannot be found.
             float volume = 1.0f;
-			GUIMenuSlider slider = (GUIMenuSlider)gui.menu.GetSlider("SoundEffects");
+			GUIMenuSlider slider = gui.menu.GetSlider("SoundEffects");
             if (slider != null)
             {
                 volume = slider.GetNumericGraphicalSliderValue();
@@ -157,7 +152,7 @@ namespace GameScreensAndMenus
         public float GetMusicVolume()
         {
             float volume = 1.0f;
-			GUIMenuSlider slider = (GUIMenuSlider)gui.menu.GetSlider("Volume");
+			GUIMenuSlider slider = gui.menu.GetSlider("Volume");
             if (slider != null)
             {
                 volume = slider.GetNumericGraphicalSliderValue();
@@ -173,7 +168,7 @@ namespace GameScreensAndMenus
 			{
 				// Segment 0 is the first string, "On", so value 0 means rumble is allowed and any
 				// other value means it is not.
-				isAllowed = ((int)(0) == slider.GetNumericSliderValue());
+				isAllowed = (0 == slider.GetNumericSliderValue());
 			}
 			return isAllowed;
 		}

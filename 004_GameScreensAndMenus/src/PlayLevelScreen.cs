@@ -55,8 +55,6 @@ namespace GameScreensAndMenus
         public override void TransitionOutBeginning(GameTime gameTime)
         {
             JoypadRumbeHack.AllRumbleOff();
-
-            float numTransFrames = NumberOfTransitionOutFrames;
         }
 
 

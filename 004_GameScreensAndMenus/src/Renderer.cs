@@ -311,9 +311,6 @@ namespace GameScreensAndMenus
             Game1.GameGlobal.World.blockWorld.Hack_CopyDataToRenderer(blockWorldRenderer);
 
 
-            Matrix sunMatrix = Game1.GameGlobal.World.Sun.GetViewProjectionMatrix();
-
-
             // The world is drawn only while running, during the intro, or while the outro plays.
             // In any other state only the background, effects and 2D layers appear.
             if (Game1.GameGlobal.GameState.gameLevelState == GameLevelFlowState.PlayingLevel)
@@ -375,9 +372,6 @@ namespace GameScreensAndMenus
 
             bgSphereDistort.Update(timeUpdateMs);
 
-            // Fetched but not needed for this draw, because the mesh part already uses
-            // backgroundEffect.
-            BasicEffect effect = this.backgroundSphere.Meshes[0].Effects[0] as BasicEffect;
             this.backgroundEffect.CurrentTechnique =
             this.backgroundEffect.Techniques["TechniqueDistortSpheres"];
 

@@ -41,11 +41,11 @@ namespace GameScreensAndMenus
                 }
                 else if (this.TransitionState == ScreenTransitionState.GoingIn)
                 {
-                    return (float)transitionInCounter / (float)endTransitionInAt;
+                    return (float)transitionInCounter / endTransitionInAt;
                 }
                 else if (this.TransitionState == ScreenTransitionState.GoingOut)
                 {
-                    return (float)transitionOutCounter / (float)endTransitionOutAt;
+                    return (float)transitionOutCounter / endTransitionOutAt;
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace GameScreensAndMenus
                     break;
 
                 case ScreenTransitionState.GoingIn:
-                    UpdateScreen_TransitioningIn(gameTime, (float)transitionInCounter / (float)endTransitionInAt, transitionInCounter, endTransitionInAt);
+                    UpdateScreen_TransitioningIn(gameTime, (float)transitionInCounter / endTransitionInAt, transitionInCounter, endTransitionInAt);
                     transitionInCounter++;
                     if (transitionInCounter >= endTransitionInAt)
                     {
@@ -232,7 +232,7 @@ namespace GameScreensAndMenus
                     break;
 
                 case ScreenTransitionState.GoingOut:
-                    UpdateScreen_TransitioningOut(gameTime, (float)transitionOutCounter / (float)endTransitionOutAt, transitionOutCounter, endTransitionOutAt);
+                    UpdateScreen_TransitioningOut(gameTime, (float)transitionOutCounter / endTransitionOutAt, transitionOutCounter, endTransitionOutAt);
                     transitionOutCounter++;
                     if (transitionOutCounter >= endTransitionOutAt)
                     {

@@ -439,7 +439,7 @@ namespace GameScreensAndMenus
             string gamertag = OrganonInput.GetGamertagOfActiveProfile();
             // The controller scheme is stored per gamertag, with a separate flag for anonymous
             // players, and is cast through int to ControlScheme.
-            int cs = (int)Game1.GameGlobal.GameState.scoreBoard.GetControllerScheme(gamerIsAnon, gamertag);
+            int cs = Game1.GameGlobal.GameState.scoreBoard.GetControllerScheme(gamerIsAnon, gamertag);
 
             ControllerSetupScreen c = ScreenManager.GetScreen(ScreenNames.OptionsControllerSetupScreen) as ControllerSetupScreen;
             if (c != null)

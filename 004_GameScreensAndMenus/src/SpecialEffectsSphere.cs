@@ -53,7 +53,7 @@ namespace GameScreensAndMenus
             // so the value never reaches zero.
             float animateTurT = Math.Abs(animateTurbulence) + 0.05f;
 
-            Matrix sphereSizeScale = Matrix.CreateScale(0.078125f - 0.0f);
+            Matrix sphereSizeScale = Matrix.CreateScale(0.078125f);
 
             // Scales to 0.078125 first and then moves the centre to (0.5, 0.5, 0.5); the order
             // matters, because the other way round would shrink the offset too.

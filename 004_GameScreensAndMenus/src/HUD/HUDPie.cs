@@ -328,7 +328,6 @@ namespace GameScreensAndMenus.HUD
                     }
                 }
 
-                float extra_angle = 0.11f;
                 AddSlice(currentAng, angleInSlice, nSeg, col);
                 AddSlice(-currentAng, -angleInSlice, nSeg, col);
                 currentAng += angleInSlice + gapAngle;
@@ -383,7 +382,7 @@ namespace GameScreensAndMenus.HUD
             float max_z_width = (float)System.Math.Sin(MathHelper.ToRadians(angleInBlip)) * blip_InnerRadius;
             // Blip index is used as the Y coordinate, so each of the five blips sits at its own
             // height (0.001, 1.001, and so on).
-            float z_pos = (float)blipIndex + 0.001f;
+            float z_pos = blipIndex + 0.001f;
             float fixedX = -blip_InnerRadius;
 
             //! Setup the colour and correct vertices

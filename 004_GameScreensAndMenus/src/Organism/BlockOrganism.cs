@@ -234,7 +234,6 @@ namespace GameScreensAndMenus.Organism
         private void GatherInformationAboutEnvironmentAndSituation()
         {
             Vector3 fighter_pos = Game1.GameGlobal.World.GetFighterPosition();
-            Vector3 sun_pos = Game1.GameGlobal.World.GetSunPosition();
             Vector3 this_pos = Game1.GameGlobal.World.blockWorld.WorldPositionFromMatrixCoordinates(matrixPosition, BlockTopology.Centre);
             float dist_from_fighter = Vector3.Distance(this_pos, fighter_pos);
 
@@ -501,7 +500,7 @@ namespace GameScreensAndMenus.Organism
             {
                 stepsFromBirthPlaceToMatrixCell = 1;
             }
-            float distPerStep = (float)distFromBirthplaceToMatrixCell / (float)stepsFromBirthPlaceToMatrixCell;
+            float distPerStep = (float)distFromBirthplaceToMatrixCell / stepsFromBirthPlaceToMatrixCell;
             birthDirection *= distPerStep;
         }
     }

@@ -342,7 +342,7 @@ namespace GameScreensAndMenus.Organism
             // The fraction of the starting baddie count still alive, kept between 0 and 1; for
             // example, 50 baddies left of 100 gives 0.5, so the baddie spawn rate lands halfway
             // between the minimum and normal rates.
-            float minSpawn01 = (float)(numberOfBaddieOrganisms) / (float)GameWorld.GameplaySettings.StartingNumberOfBaddieBlocks;
+            float minSpawn01 = (float)(numberOfBaddieOrganisms) / GameWorld.GameplaySettings.StartingNumberOfBaddieBlocks;
             if (minSpawn01 > 1)
             {
                 minSpawn01 = 1;
@@ -495,8 +495,8 @@ namespace GameScreensAndMenus.Organism
                 // Projected coordinates run from -1 to 1, so multiplying by half of 1280x720 gives
                 // a pixel offset from the screen centre; Y is negated because screen Y grows
                 // downward.
-                transformedXY.X = transformedXY.X * ((float)(WidthOfSimpleViewportWindow / 2) * sign1);
-                transformedXY.Y = transformedXY.Y * -((float)(HeightOfSimpleViewportWindow / 2) * sign1);
+                transformedXY.X = transformedXY.X * ((WidthOfSimpleViewportWindow / 2) * sign1);
+                transformedXY.Y = transformedXY.Y * -((HeightOfSimpleViewportWindow / 2) * sign1);
                 Game1.GameGlobal.GameRenderer.HudPieRenderer.radarMarkersPositionList[Game1.GameGlobal.GameRenderer.HudPieRenderer.numberOfRadarMarkersToDraw] = transformedXY;
                 Game1.GameGlobal.GameRenderer.HudPieRenderer.numberOfRadarMarkersToDraw += 1;
             }
@@ -865,7 +865,7 @@ namespace GameScreensAndMenus.Organism
             // Start that many steps back along the direction and test the path forward up to the
             // current position, so a fast bolt cannot skip over a block between two frames; with 3
             // steps, 4 positions are tested.
-            Vector3 finalPosition = cubePosition - movementVector*(float)numberOfIterations;
+            Vector3 finalPosition = cubePosition - movementVector*numberOfIterations;
             
             for (int i = 0; i <= numberOfIterations; i++)
             {
@@ -1019,7 +1019,7 @@ namespace GameScreensAndMenus.Organism
             Vector3 position = new Vector3();
             // Centre adds half a block on each axis; any topology without a case of its own
             // returns the block's minimum corner.
-            float halfWidth = (float)blockWidth * 0.5f;
+            float halfWidth = blockWidth * 0.5f;
             switch (LocationWithinBlock)
             {
                 case BlockTopology.Centre:
@@ -1095,7 +1095,7 @@ namespace GameScreensAndMenus.Organism
             Vector3 WorldPositionOfTheCentreOfThisBlock;
             WorldPositionOfTheCentreOfThisBlock = new Vector3();
             IntTriple blockPos = organisms[i].matrixPosition;
-            float halfWidth = (float)blockWidth * 0.5f;
+            float halfWidth = blockWidth * 0.5f;
             // Same result as WorldPositionFromMatrixCoordinates with Centre, taken from the slot's
             // stored matrix position.
             WorldPositionOfTheCentreOfThisBlock.X = blockPos.A * blockWidth + halfWidth;
@@ -1321,9 +1321,9 @@ namespace GameScreensAndMenus.Organism
                     // when multiplied by 1023.
                     bwr.PerCubePixelBuffer[i]
                         = new Rgba1010102(
-                        (float)organisms[o].matrixPosition.A / 1023.0f,
-                        (float)organisms[o].matrixPosition.B / 1023.0f,
-                        (float)organisms[o].matrixPosition.C / 1023.0f,
+                        organisms[o].matrixPosition.A / 1023.0f,
+                        organisms[o].matrixPosition.B / 1023.0f,
+                        organisms[o].matrixPosition.C / 1023.0f,
                         0).PackedValue;
                     
                     

@@ -17,7 +17,7 @@ namespace GameScreensAndMenus.World
         /// Must run before any energy bolt is rendered, because SendToRenderer binds this static
         /// texture.
         /// </summary>
-        new public static void LoadContent(ContentManager contentManager)
+        public static void LoadContent(ContentManager contentManager)
         {
             EnergyBoltParticleProcessorEmitter.energyBoltTexture1 = contentManager.Load<Texture2D>("AIGame\\EnergyBoltTex1");
         }

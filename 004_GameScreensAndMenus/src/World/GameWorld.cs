@@ -209,16 +209,13 @@ namespace GameScreensAndMenus.World
 
         void UpdateFighterHUD()
         {
-            float n_1 = Game1.GameGlobal.World.FighterVessel.GetEnergyLevel();
-            int n_2 = Game1.GameGlobal.World.blockWorld.NumberOfBaddieOrganisms;
-            int n_3 = Game1.GameGlobal.World.blockWorld.NumberOfGoodieOrganisms;
+            float energyLevel = Game1.GameGlobal.World.FighterVessel.GetEnergyLevel();
+            int numberOfBaddies = Game1.GameGlobal.World.blockWorld.NumberOfBaddieOrganisms;
             // 60 frames make one second, e.g. 1800 frames show as 30 seconds.
-            float timeInSecs = (float)((double)Game1.GameGlobal.GameState.FramesCounter / 60.0);
-            
-            float n_2normalised = (float)n_1 / 100.0f;
+            float timeInSecs = (float)(Game1.GameGlobal.GameState.FramesCounter / 60.0);
 
-            Game1.GameGlobal.GameRenderer.HudPieRenderer.SetNumberActiveEnergyPercentage0_100(n_1);
-            Game1.GameGlobal.GameRenderer.HudPieRenderer.SetNumberActiveOrganismSlices(n_2);
+            Game1.GameGlobal.GameRenderer.HudPieRenderer.SetNumberActiveEnergyPercentage0_100(energyLevel);
+            Game1.GameGlobal.GameRenderer.HudPieRenderer.SetNumberActiveOrganismSlices(numberOfBaddies);
             Game1.GameGlobal.GameRenderer.HudPieRenderer.SetTime(timeInSecs);
             Game1.GameGlobal.GameRenderer.HudPieRenderer.Update();
         }
@@ -234,7 +231,7 @@ namespace GameScreensAndMenus.World
         void Update_Intro()
         {
             // Seconds since the level started, at 60 frames a second.
-            float t = (float)Game1.GameGlobal.GameState.FramesPlayedThisGo / 60.0f;
+            float t = Game1.GameGlobal.GameState.FramesPlayedThisGo / 60.0f;
 
             // Fade Up
             float intro_fade_up_seconds = 2.0f;
@@ -355,8 +352,6 @@ namespace GameScreensAndMenus.World
 
         void Update_Outro_HaveCompleteLevel(float transition_Percent, float time_Secs)
         {
-            float total_persecond_time_taken = Game1.GameGlobal.GameState.currentGamesTime;
-
             int time_bonus=Game1.GameGlobal.GameState.g_time_bonus;
             int energy_bonus = Game1.GameGlobal.GameState.g_energy_bonus;
             int baddie_bonus=Game1.GameGlobal.GameState.g_baddie_bonus;
@@ -546,8 +541,6 @@ namespace GameScreensAndMenus.World
                 // levelWasNew picks the outro: false plays the level complete outro, true the game
                 // complete one.
                 Game1.GameGlobal.GameState.SaveGame(SaveGameLevelProgress.LevelComplete_MoveToNextLevel, out levelWasNew);
-                int lastLevelNumber = Game1.GameGlobal.World.blockWorld.GetNumberOfLevelsLoaded();
-                int levelNumber = Game1.GameGlobal.GameState.LevelWeWillPlay;
                 if (levelWasNew == false)
                 {
                     Game1.GameGlobal.GameState.gameLevelState = GameLevelFlowState.OutroLevelComplete;

@@ -184,11 +184,11 @@ namespace GameScreensAndMenus.World
                 float speedup = 3.0f;
                 // Spawn rate grows with level: level 10 gives Lerp(0.5, 3, 0.5) = 1.75 per second,
                 // about 0.029 per frame.
-                BaddieSpawnRate = (1.0f / 60.0f) * MathHelper.Lerp(0.5f, speedup, ((float)(level)) / 20.0f);
+                BaddieSpawnRate = (1.0f / 60.0f) * MathHelper.Lerp(0.5f, speedup, level / 20.0f);
 
                 // Level 10 adds (int)Lerp(0, 50, 0.5) = 25 to the spawn cap; level 20 adds 50.
                 MaximumNumberOfBaddieBlocksToBeSpawned = MaximumNumberOfBaddieBlocksToBeSpawned +
-                    (int)(MathHelper.Lerp(0, 50, (float)level / 20.0f));
+                    (int)(MathHelper.Lerp(0, 50, level / 20.0f));
             }
         }
 

@@ -116,7 +116,7 @@ namespace GameScreensAndMenus.World
             // Computed before the increment, so it runs 0, 1/N, ..., N/N across the effect's life.
             // With stepsToHomes = 3 the values are 0, 0.33, 0.67 and 1.0, and the box is fully
             // drawn on the last frame.
-            timeToArrival = (float)emitterLife / (float)stepsToHomes;
+            timeToArrival = (float)emitterLife / stepsToHomes;
 
 
 
@@ -155,7 +155,7 @@ namespace GameScreensAndMenus.World
             // The U coordinates run from slideTime to slideTime + 1, so the texture spans the beam
             // once and scrolls 1/20 of its length per update. With Border addressing on U,
             // coordinates past 1.0 sample the border colour instead of wrapping.
-            float slideTime = (float)emitterLife / 20.0f;
+            float slideTime = emitterLife / 20.0f;
 
                 
                 float beamLife = 1.0f;  
