@@ -491,12 +491,12 @@ namespace GameScreensAndMenus.Organism
                 Vector4 transformedXY = Vector4.Transform(LocationOfOrganism, viewProjectionMatrix);
                 // This is the perspective divide, using |W| so that the sign of the result is kept
                 // for points behind the camera.
-                float sign1 = 1.0f / Math.Abs(transformedXY.W);
+                float inverseAbsW = 1.0f / Math.Abs(transformedXY.W);
                 // Projected coordinates run from -1 to 1, so multiplying by half of 1280x720 gives
                 // a pixel offset from the screen centre; Y is negated because screen Y grows
                 // downward.
-                transformedXY.X = transformedXY.X * ((WidthOfSimpleViewportWindow / 2) * sign1);
-                transformedXY.Y = transformedXY.Y * -((HeightOfSimpleViewportWindow / 2) * sign1);
+                transformedXY.X = transformedXY.X * ((WidthOfSimpleViewportWindow / 2) * inverseAbsW);
+                transformedXY.Y = transformedXY.Y * -((HeightOfSimpleViewportWindow / 2) * inverseAbsW);
                 Game1.GameGlobal.GameRenderer.HudPieRenderer.radarMarkersPositionList[Game1.GameGlobal.GameRenderer.HudPieRenderer.numberOfRadarMarkersToDraw] = transformedXY;
                 Game1.GameGlobal.GameRenderer.HudPieRenderer.numberOfRadarMarkersToDraw += 1;
             }
