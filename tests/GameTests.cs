@@ -19,7 +19,7 @@ namespace Tests
         {
             // The tests are built in the same configuration as the game: .../bin/<Configuration>/net10.0/
             string configuration = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/')));
-            return Path.Combine(LevelPipelineTests.RepoRoot(), "004_GameScreensAndMenus", "bin", configuration, "net10.0", "GameScreensAndMenus.dll");
+            return Path.Combine(LevelPipelineTests.RepoRoot(), "GameScreensAndMenus", "bin", configuration, "net10.0", "GameScreensAndMenus.dll");
         }
 
         /// <summary>"@name" lines become an unknown control, whose message marks the place, then '?'.</summary>

@@ -27,7 +27,7 @@ namespace Tests
             using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(saveFolder, "OrganonGameSaves.sav"))))
                 board.SaverFunction(writer);
             ContentBuild.Build(Path.Combine(AppContext.BaseDirectory, "OrganonMulitLevelFileImporter.dll"),
-                Path.Combine(LevelPipelineTests.RepoRoot(), "004_GameScreensAndMenus", "Content", "LevelsMegaFile.orm"),
+                Path.Combine(LevelPipelineTests.RepoRoot(), "GameScreensAndMenus", "Content", "LevelsMegaFile.orm"),
                 Path.Combine(AppContext.BaseDirectory, "Content", "LevelsMegaFile.xnb"));
 
             Guide.SimulateTrialMode = false;

@@ -19,7 +19,7 @@ namespace Tests
         [Fact]
         public void LevelsMegaFileGoesThroughTheImporterWriterAndReader()
         {
-            string orm = Path.Combine(RepoRoot(), "004_GameScreensAndMenus", "Content", "LevelsMegaFile.orm");
+            string orm = Path.Combine(RepoRoot(), "GameScreensAndMenus", "Content", "LevelsMegaFile.orm");
             ContentBuild.Build(Path.Combine(AppContext.BaseDirectory, "OrganonMulitLevelFileImporter.dll"), orm,
                 Path.Combine(AppContext.BaseDirectory, "TestContent", "Levels", "LevelsMegaFile.xnb"));
 
